@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+using LitJson;
+
+public class Help : MonoBehaviour
+{
+	private WebViewObject webViewObject;
+
+	// Use this for initialization
+	void Start() {
+		// Help page shown in a native web view over the scene.
+		string url = "http://game.example/webview/sp/help/";
+
+		//URL取得
+		webViewObject = GetComponent<WebViewObject> ();
+		webViewObject.Init ();
+
+		webViewObject.LoadURL (url);
+
+
+		webViewObject.SetVisibility(true);
+
+		// Margins scale from screen height. For a height of 1280, h_center is 720, so left is 60,
+		// bottom 260 and right 20.
+		int h_center = Screen.height / 16 * 9; // この画面の中心が16:9でゲーム全体が16:9
+		int left = h_center * 60 / 720;
+		int bottom = Screen.height * 260 / 1280;
+		int right = Screen.height * 20 / 1280;
+
+
+		webViewObject.SetMargins (left, bottom, left, right);
+	}
+
+	// Update is called once per frame
+	void Update() {
+
+	}
+
+	private void BackButton() {
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,7 @@
+public class MissionTargetMaster : MasterDataBase<MissionTargetMaster, MissionTargetData>
+{
+    public override string GetName()
+    {
+        return "mission_targets";
+    }
+}

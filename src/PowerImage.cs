@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the letter thresholds of RankImage.
+/// </summary>
+public class PowerImage : RankImage {
+
+}

@@ -1,0 +1,7 @@
+public class QuestMaster : MasterDataBase<QuestMaster, QuestData>
+{
+    public override string GetName()
+    {
+        return "quests";
+    }
+}
