@@ -10,7 +10,7 @@ public class AllplayerAndMemberList : MonoBehaviour
 {
     /// <summary>
     /// Indexed by PlayerData.Order cast to int, so this list must follow the enum order; entry 0 is
-    /// the label for DEFAULT.
+    /// the label for NONE.
     /// </summary>
     private ReadOnlyCollection<string> SortTypeNameList = Array.AsReadOnly<string>(new string[]
     {
@@ -100,16 +100,16 @@ public class AllplayerAndMemberList : MonoBehaviour
         {
             orderBy = p => TeamMemberManager.Instance.Exist(p.player_id) ? TeamMemberManager.Instance.Get(p.player_id).run : p.run_init;
         }
-        else if (order == PlayerData.Order.DEFAULT)
+        else if (order == PlayerData.Order.NONE)
         {
             orderBy = p => p.player_id;
         }
 
-        // Steps to the next order and wraps to DEFAULT past the last label; with six labels, order
-        // 5 wraps to DEFAULT.
-        sortOrderNum = (int)order + 1 >= SortTypeNameList.Count ? PlayerData.Order.DEFAULT : order + 1;
+        // Steps to the next order and wraps to NONE past the last label; with six labels, order
+        // 5 wraps to NONE.
+        sortOrderNum = (int)order + 1 >= SortTypeNameList.Count ? PlayerData.Order.NONE : order + 1;
         // Only positions before SP are listed.
-        System.Collections.Generic.IEnumerable<PlayerData> lstData = DataTableBase<PlayerMaster, PlayerData>.Instance.GetTable().Values.Where(v => v.position < PlayerMaster.E_POSITION.SP).OrderBy(orderBy);
+        System.Collections.Generic.IEnumerable<PlayerData> lstData = DataTableBase<PlayerMaster, PlayerData>.Instance.GetTable().Values.Where(v => v.position < PlayerData.Position.PITCHER).OrderBy(orderBy);
 
         if (reverse)
         {

@@ -47,7 +47,7 @@ public class BattingQuest : BattingBase {
 
 		if (this.stage.stage_number == 7) {
 			this.balloonPanel.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (0.0f, 1280.0f, 0);
-			Destroy (this.balloonPanel,8);
+			UnityEngine.Object.Destroy (this.balloonPanel,8);
 		}
 
 		//試合時間詳細用

@@ -95,6 +95,12 @@ public class BattingResultManager : MonoBehaviour
         DOUBLE_PLAY,  // DOUBLE_PLAY=12
         INFIELD_HIT,  // INFIELD_HIT=13
         DOUBLE_PLAY_COLLAPSE, // DOUBLE_PLAY_COLLAPSE=14
+
+        // Bounds of the two ranges of results that end the at-bat, FOUL_BALL_OUT..LINE_DRIVE
+        // (OUT to HOMERUN) and STRIKE_FOR_STEAL..DOUBLE_PLAY (FOUR_BALLS to DOUBLE_PLAY).
+        STRIKE_FOR_STEAL = FOUR_BALLS,
+        FOUL_BALL_OUT = OUT,
+        LINE_DRIVE = HOMERUN,
     }
 
     // Use this for initialization
@@ -263,7 +269,7 @@ public class BattingResultManager : MonoBehaviour
                 timingResultText.text = "引っ張り";
                 // Direction 1 is left and 3 is right, so a right-handed pull goes left and a
                 // left-handed pull goes right.
-                if (batterInfo.dominantBat == BatterInfo.DominantBat.Right)
+                if (batterInfo.dominantBat == PlayerData.Dominant.RIGHT)
                 {
                     battingDirection = 1;
                 }
@@ -275,7 +281,7 @@ public class BattingResultManager : MonoBehaviour
             else
             {
                 timingResultText.text = "流し打ち";
-                if (batterInfo.dominantBat == BatterInfo.DominantBat.Right)
+                if (batterInfo.dominantBat == PlayerData.Dominant.RIGHT)
                 {
                     battingDirection = 3;
                 }
@@ -351,7 +357,7 @@ public class BattingResultManager : MonoBehaviour
                 if (systemManager.isBunt)
                 {
                     //バント判定
-                    int dice = UnityEngine.Random.Range(1, 101);//1～100まで
+                    int buntDice = UnityEngine.Random.Range(1, 101);//1～100まで
                     int successProbability = 0;
                     float value = 0f;
                     // Only the last occupied base counts because value is overwritten; with no
@@ -411,7 +417,7 @@ public class BattingResultManager : MonoBehaviour
                         successProbability = 100;
                     }
                     // Dice runs 1 to 100, so 100% always succeeds and 50% succeeds half the time.
-                    if (dice <= successProbability)
+                    if (buntDice <= successProbability)
                     {
                         //進塁の抽選	走力+技術－（球速+制球力）
                         isBuntSuccess = true;

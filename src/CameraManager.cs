@@ -30,7 +30,7 @@ public class CameraManager : MonoBehaviour
     {
         // Sets the camera position every frame by the batter's hand, so other scripts cannot move
         // it lasting.
-        if (batterInfo.dominantBat == BatterInfo.DominantBat.Right)
+        if (batterInfo.dominantBat == PlayerData.Dominant.RIGHT)
         {
             Camera.main.transform.position = new Vector3(-0.25f, 2f, -25);
 

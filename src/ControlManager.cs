@@ -181,7 +181,7 @@ public class ControlManager : MonoBehaviour
         }
 
         // The bunt marker is mirrored for a left-handed batter.
-        int a = (batterInfo.dominantBat == BatterInfo.Bat.RIGHT) ? 1 : -1;
+        int a = (batterInfo.dominantBat == PlayerData.Dominant.RIGHT) ? 1 : -1;
         uiManager.buntObj.GetComponent<RectTransform>().localScale = new Vector3(a, 1, 1);
         // Viewport 0..1 is mapped onto a 720x1280 canvas centred at the origin: x 0.5 gives 0, y
         // 0.75 gives 320.

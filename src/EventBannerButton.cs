@@ -15,7 +15,7 @@ public class EventBannerButton : ButtonBase
             if(data.available == 0) {
                 EventManager.Instance.NextScene("EventInfo", LoadSceneMode.Additive, false);
             } else if (data.available >= 1) {
-                if (data.rank_battle_type == RankBattleData.RankBattleType.PROGRESSIVE)
+                if (data.rank_battle_type == RankBattleData.Type.RANKING)
                 {
                     EventManager.Instance.NextScene("Top_ranking", LoadSceneMode.Single, true);
                 }

@@ -15,7 +15,7 @@ public class GameOver : MonoBehaviour {
 		StageData stage = Inning.stage;
 		retryStaminaText.text = stage.stamina.ToString();
 
-		MissionData mainMission = stage.GetMainMission();
+		StageMissionData mainMission = stage.GetMainMission();
 		// A main mission value of 1 means resume is not allowed for this stage.
 		if (mainMission.mission_value == 1) {// 逆転できない試合
 			resumeButton.interactable = false;

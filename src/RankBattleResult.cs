@@ -26,14 +26,14 @@ public class RankBattleResult : MonoBehaviour {
 
 	public void ShareSNS(string type) {
 		if (type == "twitter") {
-			StartCoroutine(DoShareSNS(SocialConnector.ServiceType.TWITTER));
+			StartCoroutine(DoShareSNS(SocialConnector.ServiceType.twitter));
 		}
 		else if (type == "facebook") {
-			StartCoroutine(DoShareSNS(SocialConnector.ServiceType.FACEBOOK));
+			StartCoroutine(DoShareSNS(SocialConnector.ServiceType.facebook));
 		}
 		else if (type == "line")
 		{
-			StartCoroutine(DoShareSNS(SocialConnector.ServiceType.LINE));
+			StartCoroutine(DoShareSNS(SocialConnector.ServiceType.line));
 		}
     }
 

@@ -19,7 +19,7 @@ public class Tutorial : MonoBehaviour
 	
 	void Start()
 	{
-		if (UserManager.UserStatus.tutorial_state == UserStatusData.TutorialState.NONE)
+		if (UserManager.UserStatus.tutorial_state == UserStatusData.TutorialState.COMPLETE)
 		{
 			SceneManager.LoadScene("Home");
 			return;

@@ -229,7 +229,7 @@ public class UserManager {
 
         yield return SyncUserStatus();
 
-        if (userStatus.tutorial_state != UserStatusData.TutorialState.CLEAR &&
+        if (userStatus.tutorial_state != UserStatusData.TutorialState.COMPLETE &&
             userStatus.tutorial_state != UserStatusData.TutorialState.KAKUSEI &&
             userStatus.tutorial_state != UserStatusData.TutorialState.SKILL)
         {

@@ -20,7 +20,9 @@ public class WebAPI {
     }
 
     private static AES aes = new AES();
-    private static RSA rsa = new RSA(RSA_PUBLICKEY_XML);
+    // The server's key and address come from the settings GAME_SERVER_RSA_KEY and GAME_SERVER_URL
+    // when they are set.
+    private static RSA rsa = new RSA(System.Environment.GetEnvironmentVariable("GAME_SERVER_RSA_KEY") ?? RSA_PUBLICKEY_XML);
     private static SecureCommunicationData secureCommunicationData = new SecureCommunicationData();
 
     public static WebAPI Instance
@@ -31,7 +33,8 @@ public class WebAPI {
         }
     }
 
-    private const string URL = "http://game-server.example:3001/";
+    private const string DEFAULT_URL = "http://game-server.example:3001/";
+    private static readonly string URL = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? DEFAULT_URL;
 
     protected WWW www = null;
     protected int count = 0;

@@ -12,7 +12,7 @@ using LitJson;
 
 internal class WebImage {
 
-    private const string URL = "http://game-server.example:3001/";
+    private static readonly string URL = WebAPI.Instance.GetUrl();
 
 	private static WebImage instance = new WebImage();
 	private static Dictionary<string, Texture2D> cache = new Dictionary<string, Texture2D>();
