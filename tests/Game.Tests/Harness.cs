@@ -52,9 +52,11 @@ public abstract class Harness : IDisposable
         ResetGame();
     }
 
+    // A test fails when the game logged an error or an exception, as the engine's console would show.
     public void Dispose()
     {
         SceneManager.sceneLoaded -= SceneLoaded;
+        Assert.Empty(StandIn.Errors);
     }
 
     // Puts every static field of the game back to its first value by running the type initialisers again.
