@@ -108,9 +108,8 @@ public class ConditionDetailPanel : MonoBehaviour {
 		yield return WebAPI.Instance.RequestApi("RecoverConditions", param, false);
 		
 		string result_recover = WebAPI.Instance.GetResult();
-		// On a "false" result, the coroutine ends before the unload below, so the Loading scene
-		// stays loaded.
 		if(result_recover == "false"){ 
+			SceneManager.UnloadScene("Loading");
 			yield break;
 		}
 		

@@ -270,7 +270,7 @@ public class Inning : MonoBehaviour {
         // and a reversal is allowed and supersedes it through flickId.
         if( currOffset % distBetweenOrder != 0 ){
 
-            int srcOrder = Mathf.Abs( Mathf.FloorToInt(currOffset / distBetweenOrder) ) + 1;
+            int srcOrder = Mathf.Abs( (int)(currOffset / distBetweenOrder) ) + 1;
 
             if( currOrder == srcOrder && 0 < orient ){
                 yield break;
