@@ -17,14 +17,20 @@ public class ViewBase : MonoBehaviour
 
 /// <summary>
 /// Replaces {KEY} placeholders in the texts under an object. Each text's first content is kept as
-/// its template, so a later Run fills the placeholders again; Reset puts the templates back.
+/// its template, so a later Run fills the placeholders again; a key filled once keeps its value
+/// until Reset, which puts the templates back.
 /// </summary>
 public class TemplateEngine
 {
     private Dictionary<Text, string> templates = new Dictionary<Text, string>();
+    private Dictionary<string, string> filled = new Dictionary<string, string>();
 
     public void Run(GameObject root, Dictionary<string, string> values)
     {
+        foreach (KeyValuePair<string, string> pair in values)
+        {
+            filled[pair.Key] = pair.Value;
+        }
         foreach (Text text in root.GetComponentsInChildren<Text>(true))
         {
             if (!templates.ContainsKey(text))
@@ -36,7 +42,7 @@ public class TemplateEngine
                 templates[text] = text.text;
             }
             string content = templates[text];
-            foreach (KeyValuePair<string, string> pair in values)
+            foreach (KeyValuePair<string, string> pair in filled)
             {
                 content = content.Replace("{" + pair.Key + "}", pair.Value);
             }
@@ -54,5 +60,6 @@ public class TemplateEngine
             }
         }
         templates.Clear();
+        filled.Clear();
     }
 }
