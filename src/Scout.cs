@@ -359,6 +359,7 @@ public class Scout : MonoBehaviour
 
     public void ScoutListupBonus(int playerId)
     {
+        this.playerId = playerId;
         this.listupBonusPlayerImage.LoadByPlayerId(playerId);
 
         ChangePanel(this.panelScoutListUpBonus);

@@ -224,4 +224,217 @@ public class AfterGameTests : Harness
         Assert.Equal(new[] { 1, 2, 3 }, Presents().Skip(Presents().Length - 3));
         Assert.Equal("Fighting spirit x5", TextOf(chest.presentGroup2[0]));
     }
+
+    [Fact]
+    public void LevelupStaysWithinTheLevelCapAndThePoints()
+    {
+        Login();
+        // Wataru Wada (technique 95, his rank's cap 100) joined earlier and has 13 experience.
+        lock (Server.State)
+        {
+            string now = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            ServerUser.team_members.Add(new GameServer.MemberRow { user_id = UserManager.User.user_id, player_id = 20,
+                rank = 1, technique = 95, power = 95, run = 85, cond = 50, exp = 13, status = 1,
+                created = now, modified = now, dt_update = now });
+        }
+        ClearStage(1, 1, false, 20);
+        Load("Levelup");
+        RunUntil(() => levelup.pointText.text == "6");
+        Assert.Equal("Wataru Wada", levelup.transform.Find("Name").GetComponent<Text>().text);
+
+        levelup.OnTechniqueButton(-1);
+        Assert.Equal("95", levelup.techniqueText.text);
+        for (int i = 0; i < 6; i++)
+        {
+            levelup.OnTechniqueButton(1);
+        }
+        Assert.Equal("100", levelup.techniqueText.text);
+        Assert.Equal("1", levelup.pointText.text);
+
+        int saves = Requests("Levelup");
+        levelup.OnNextButton();
+        Assert.True(levelup.transform.Find("AlertPanel").gameObject.activeSelf);
+        Assert.Equal(saves, Requests("Levelup"));
+
+        levelup.OnRunButton(1);
+        levelup.OnRunButton(1);
+        Assert.Equal("86", levelup.runText.text);
+        Assert.Equal("0", levelup.pointText.text);
+        levelup.OnNextButton();
+        // No present and no event: Home.
+        RunUntil(() => SceneLoaded("Home"));
+        var member = ServerUser.Member(20);
+        Assert.Equal(new[] { 100, 95, 86 }, new[] { member.technique, member.power, member.run });
+    }
+
+    [Fact]
+    public void GameClearGoesToLevelupPresentOrTheEventTop()
+    {
+        Login();
+        // Akira Aoki is at his rank's top level (5) with the twelve points of his levels spent.
+        lock (Server.State)
+        {
+            ServerUser.Member(1).exp = 70;
+            ServerUser.Member(1).technique += 12;
+        }
+        ClearStage(1, 1, true, 1);
+        Load("GameClear");
+        RunUntil(() => TextOf(gameClear.playerViews[0]) == "Akira Aoki +0");
+        Assert.False(gameClear.playerViews[0].transform.Find("LevelupMark").gameObject.activeSelf);
+        gameClear.OnNextButton();
+        RunUntil(() => getPresent != null && TextOf(getPresent) == "Reward: Stamina drink x1個");
+        Assert.DoesNotContain("Levelup", Loaded);
+        // The quest is not cleared yet: back to the stages.
+        getPresent.OnNextButton();
+        RunUntil(() => SceneLoaded("Stage"));
+
+        ClearStage(1, 2, false, 1);
+        Load("GameClear");
+        RunUntil(() => TextOf(gameClear.playerViews[0]) == "Akira Aoki +0");
+        gameClear.OnNextButton();
+        RunUntil(() => SceneLoaded("Home"));
+
+        Run(GameManager.Instance.CheckEvent());
+        Load("GameClear");
+        RunUntil(() => TextOf(gameClear.playerViews[0]) == "Akira Aoki +0");
+        gameClear.OnNextButton();
+        RunUntil(() => SceneLoaded("Top_ranking"));
+    }
+
+    [Fact]
+    public void ScoutRefusalAndMegaphoneGates()
+    {
+        Login();
+        ClearQuest(1, false);
+        ClearQuest(2, false);
+        SetMegaphones(99);
+        Load("Scout");
+        RunUntil(() => TextOf(scout.scoutListPanel[3]) == "Yuki Ueda");
+        int scouts = Requests("Scout");
+        scout.OnSasurai();
+        RunUntil(() => SceneLoaded("Shop"));
+        Assert.Null(OpenMessageBox());
+
+        // This quest's free scout finds players but never signs one.
+        scout.OnScoutListup();
+        RunUntil(() => scout.panelScoutListUp.activeSelf);
+        int listed = scout.listupPlayerImage.playerId;
+        scout.OnScout();
+        RunUntil(() => scout.panelScoutMiss.activeSelf);
+        Assert.Contains(PlayerMaster.Instance.Get(listed).player_name + "選手との交渉は失敗しました", scout.negotiatorText.text);
+        Assert.Null(ServerUser.Member(listed));
+
+        Loaded.Clear();
+        scout.OnNegotiator();
+        RunUntil(() => SceneLoaded("Shop"));
+        Assert.Equal(scouts + 1, Requests("Scout"));
+        SetMegaphones(100);
+        scout.OnNegotiator();
+        Answer(true);
+        RunUntil(() => scout.panelScoutPlayerGet.activeSelf);
+        Assert.NotNull(ServerUser.Member(listed));
+        Assert.Equal(0, ServerUser.status.megaphone);
+
+        // The next time, the wandering scout signs the chosen player for 300.
+        ClearQuest(2, false);
+        SetMegaphones(300);
+        Load("Scout");
+        RunUntil(() => scout.scoutListPanel[2].gameObject.activeSelf && !scout.scoutListPanel[3].gameObject.activeSelf);
+        scout.OnSasurai();
+        Answer(false);
+        Assert.False(scout.panelScoutList.activeSelf);
+        scout.OnSasurai();
+        Answer(true);
+        RunUntil(() => scout.panelScoutList.activeSelf);
+        scout.ChangeSelect(1);
+        Assert.True(scout.scoutListPanel[1].transform.Find("PlayerCard/Image").gameObject.activeSelf);
+        Assert.False(scout.scoutListPanel[0].transform.Find("PlayerCard/Image").gameObject.activeSelf);
+        int chosen = scout.scoutListPanel[1].playerId;
+        scout.OnScout();
+        RunUntil(() => scout.panelScoutPlayerGet.activeSelf);
+        Assert.NotNull(ServerUser.Member(chosen));
+        Assert.Equal(0, ServerUser.status.megaphone);
+    }
+
+    [Fact]
+    public void BonusPlayerFollowsTheFourRewardPlayers()
+    {
+        Login();
+        ClearQuest(1, false);
+        // Earlier scouts of this quest signed three of its four players.
+        foreach (int id in new[] { 11, 12, 13 })
+        {
+            var param = new JsonData();
+            param["user_id"] = UserManager.User.user_id;
+            param["access_key"] = UserManager.User.access_key;
+            param["quest_id"] = 1;
+            param["player_id"] = id;
+            param["type"] = "scout";
+            Run(WebAPI.Instance.RequestApi("Scout", param, false));
+        }
+        Run(TeamMemberManager.Instance.Sync());
+        Load("Scout");
+        RunUntil(() => TextOf(scout.scoutListPanel[0]) == "Ryo Mori");
+        Assert.False(scout.scoutListPanel[1].gameObject.activeSelf);
+
+        scout.OnScoutListup();
+        RunUntil(() => scout.panelScoutListUp.activeSelf);
+        Assert.Equal(14, scout.listupPlayerImage.playerId);
+        scout.OnScout();
+        RunUntil(() => scout.panelScoutPlayerGet.activeSelf);
+        scout.OnPlayerGetNext();
+        RunUntil(() => scout.panelScoutListUpBonus.activeSelf);
+        Assert.Equal(15, scout.listupBonusPlayerImage.playerId);
+        scout.OnScout();
+        RunUntil(() => scout.panelScoutPlayerGet.activeSelf);
+        Assert.NotNull(ServerUser.Member(15));
+        Assert.Equal(15, scout.getPlayerImage.playerId);
+        scout.OnPlayerGetNext();
+        RunUntil(() => SceneLoaded("GetQuestPresent"));
+
+        // With all five signed, the scout screen goes straight on to the chest.
+        Load("Scout");
+        RunUntil(() => SceneLoaded("GetQuestPresent"));
+    }
+
+    [Fact]
+    public void RewardGroupsOpenInOrderForMegaphones()
+    {
+        Login();
+        Load("GetQuestPresent");
+        RunUntil(() => TextOf(chest.presentGroup1[2]) == "Strategy board (1.5h) x1");
+        Assert.Equal(new[] { 1, 2, 3 }, Presents());
+        Assert.False(chest.presentGroup1[0].transform.Find("SecretImage").gameObject.activeSelf);
+        int claims = Requests("GetQuestPresent");
+
+        chest.OpenGroup(2);
+        StandIn.Run(1);
+        Assert.Null(OpenMessageBox());
+        SetMegaphones(199);
+        chest.OpenGroup(1);
+        RunUntil(() => SceneLoaded("Shop"));
+        Assert.Null(OpenMessageBox());
+
+        SetMegaphones(400);
+        chest.OpenGroup(1);
+        Answer(false);
+        Assert.True(chest.getItemButton1.interactable);
+        Assert.Equal(claims, Requests("GetQuestPresent"));
+
+        chest.OpenGroup(1);
+        Answer(true);
+        RunUntil(() => TextOf(chest.presentGroup2[2]) == "メガホン x100");
+        Assert.False(chest.getItemButton1.interactable);
+        Assert.Equal(200, ServerUser.status.megaphone);
+        Assert.Equal(new[] { 1, 2, 3, 6, 8, 22 }, Presents());
+
+        chest.OpenGroup(1);
+        StandIn.Run(1);
+        Assert.Null(OpenMessageBox());
+        chest.OpenGroup(2);
+        Answer(true);
+        RunUntil(() => TextOf(chest.presentGroup3[2]) == "Strategy board (3h) x1");
+        Assert.Equal(0, ServerUser.status.megaphone);
+        Assert.Equal(new[] { 1, 2, 3, 6, 8, 22, 7, 4, 5 }, Presents());
+    }
 }
