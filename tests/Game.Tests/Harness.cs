@@ -39,10 +39,15 @@ public abstract class Harness : IDisposable
 
     protected Harness()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewFolder());
-        StandIn.Reset(1);
-        ResetGame();
+        NewDevice();
         SceneManager.sceneLoaded += SceneLoaded;
+    }
+
+    /// <summary>Ends the app and launches it on another device: a fresh data folder.</summary>
+    public static void NewDevice()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewFolder());
+        Relaunch();
     }
 
     /// <summary>Ends the app and launches it again on the same device (the data folder stays).</summary>

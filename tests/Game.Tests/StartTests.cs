@@ -6,11 +6,12 @@ using Xunit;
 public class StartTests : Harness
 {
     StartButton startButton;
+    MaintenanceController maintenance;
 
     public StartTests()
     {
         OnScene("Logo", () => startButton = Build<StartButton>());
-        OnScene("Maintenance", () => Build<MaintenanceController>());
+        OnScene("Maintenance", () => maintenance = Build<MaintenanceController>());
         StandIn.LoadFirstScene("Logo");
     }
 
@@ -42,10 +43,124 @@ public class StartTests : Harness
     [Fact]
     public void StartBranches()
     {
+        // Maintenance on the server: the Maintenance scene shows the server's title and body, no sync runs.
+        var requests = Server.Requests.Count;
+        SetMaintenance(new GameServer.MaintenanceRow { id = 1, title = "Closed", body = "Back at noon", status = 1 });
+        try
+        {
+            TapStart();
+        }
+        finally
+        {
+            SetMaintenance(null);
+        }
+        Assert.Equal(new[] { "Maintenance" }, Loaded);
+        Assert.Equal("Closed", maintenance.titleText.text);
+        Assert.Equal("Back at noon", maintenance.bodyText.text);
+        Assert.Equal(new[] { "GetMaintenance" }, Actions(requests));
+
         // An unreadable account file sends the player back to the title.
+        NewDevice();
+        StandIn.LoadFirstScene("Logo");
         File.WriteAllText(Application.persistentDataPath + "/tigers2016_data", "broken");
         TapStart();
         Assert.Equal(new[] { "Logo" }, Loaded);
         Assert.Equal(UserManager.Status.FILE_CORRUPT, UserManager.Instance.GetStatus());
+
+        // The old version's save of an account that the server knows is taken over: saved as the
+        // local account, then the app asks for a restart and quits; the next start goes Home.
+        NewDevice();
+        Login("Veteran");
+        var oldId = UserManager.User.user_id;
+        NewDevice();
+        File.WriteAllText(Application.persistentDataPath + "/tigers_data1",
+            OldEncrypt.encrypt("{\"userId\":" + oldId + ",\"userName\":\"Veteran\",\"megaphone\":3}"));
+        StandIn.LoadFirstScene("Logo");
+        TapStart();
+        Assert.Equal("旧バージョンの\nデータを移行しました。\nアプリを再起動してください。", OpenMessageBox().messageText.text);
+        OpenMessageBox().ClickOKButton();
+        RunUntil(() => StandIn.QuitRequested);
+        Relaunch();
+        StandIn.LoadFirstScene("Logo");
+        TapStart();
+        Assert.Equal(new[] { "Home" }, Loaded);
+        Assert.Equal(oldId, UserManager.User.user_id);
+
+        // An account that the server no longer knows may not be used: a message, then the app quits.
+        lock (Server.State)
+        {
+            Server.State.users.Remove(oldId.ToString());
+        }
+        Relaunch();
+        StandIn.LoadFirstScene("Logo");
+        TapStart();
+        Assert.Equal("データ移行後の\n古い端末では\nご利用できません。(" + oldId + ")", OpenMessageBox().messageText.text);
+        OpenMessageBox().ClickOKButton();
+        RunUntil(() => StandIn.QuitRequested);
+    }
+
+    [Fact]
+    public void SyncControllerRunsItsStepsInOrderAtSceneStart()
+    {
+        Login();
+        var requests = Server.Requests.Count;
+        SetMaintenance(new GameServer.MaintenanceRow { id = 1, title = "Closed", body = "Soon", status = 1 });
+        try
+        {
+            Loaded.Clear();
+            Build<SyncController>();
+            RunUntil(() => Loaded.Count > 0);
+        }
+        finally
+        {
+            SetMaintenance(null);
+        }
+        Assert.Equal(new[] { "Maintenance" }, Loaded);
+        Assert.Equal(new[] { "GetVersion", "GetRankBattle", "getUser", "getUserStatus", "getUserQuests", "syncUser", "syncMaster", "GetMaintenance" },
+            Actions(requests));
+    }
+
+    [Fact]
+    public void MasterCacheSendsLastSyncAndFillsTablesOnTheNextStart()
+    {
+        var requests = Server.Requests.Count;
+        Login();
+        var first = MasterSyncs(requests);
+        Assert.Equal(19, first.Count);
+        Assert.All(first, r => Assert.DoesNotContain("last_sync", r));
+
+        Relaunch();
+        StandIn.LoadFirstScene("Logo");
+        requests = Server.Requests.Count;
+        TapStart();
+
+        Assert.Equal(new[] { "Home" }, Loaded);
+        var second = MasterSyncs(requests);
+        Assert.Equal(19, second.Count);
+        Assert.All(second, r => Assert.Contains("\"last_sync\":\"", r));
+        // The server answers no rows to an up-to-date last_sync, so these come from the cache files.
+        Assert.NotNull(NpcPitcherMaster.Instance.Get(106));
+        Assert.NotNull(StageMaster.Instance.Get(27));
+        Assert.True(TipMaster.Instance.Count > 0);
+    }
+
+    static void SetMaintenance(GameServer.MaintenanceRow row)
+    {
+        lock (Server.State)
+        {
+            Server.State.maintenance = row;
+        }
+    }
+
+    // The actions served since the given count, a run of one action counted once.
+    static string[] Actions(int since)
+    {
+        var names = Server.Requests.Skip(since).Select(r => r.Split(' ')[0]).ToList();
+        return names.Where((name, i) => i == 0 || names[i - 1] != name).ToArray();
+    }
+
+    static System.Collections.Generic.List<string> MasterSyncs(int since)
+    {
+        return Server.Requests.Skip(since).Where(r => r.StartsWith("syncMaster ")).ToList();
     }
 }
