@@ -8,7 +8,7 @@ public class CacheClearButton : ButtonBase
 		AudioManager.Instance.PlayOK();
 		Caching.CleanCache();
 
-		string[] re = new string[]{"master", "image"};
+		string[] re = new string[]{"master", "image", "header"};
 		foreach(string v in re){
 			string pachPath = Application.temporaryCachePath + "/" + v;
 			string[] files = Directory.GetFiles(pachPath);
