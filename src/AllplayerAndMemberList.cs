@@ -17,6 +17,7 @@ public class AllplayerAndMemberList : MonoBehaviour
         "並び替え",
         "選手名",
         "背番号",
+        "レアリティ",
         "巧打力",
         "長打力",
         "走力",
@@ -105,8 +106,7 @@ public class AllplayerAndMemberList : MonoBehaviour
             orderBy = p => p.player_id;
         }
 
-        // Steps to the next order and wraps to NONE past the last label; with six labels, order
-        // 5 wraps to NONE.
+        // Steps to the next order and wraps to NONE past the last label, RUN.
         sortOrderNum = (int)order + 1 >= SortTypeNameList.Count ? PlayerData.Order.NONE : order + 1;
         // Only positions before SP are listed.
         System.Collections.Generic.IEnumerable<PlayerData> lstData = DataTableBase<PlayerMaster, PlayerData>.Instance.GetTable().Values.Where(v => v.position < PlayerData.Position.PITCHER).OrderBy(orderBy);

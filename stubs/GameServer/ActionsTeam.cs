@@ -54,8 +54,8 @@ namespace GameServer
 
         /// <summary>
         /// {player_id, rank (current + 1), tutorial?}: a member at its level cap moves up one rank
-        /// for the MOUKODAMASHII cost of its rank. With the tutorial flag it is free, and the
-        /// tutorial moves on from KAKUSEI (100) to SKILL (110). Answers {user_item, team_member}.
+        /// for the MOUKODAMASHII cost of its rank. With the tutorial flag in KAKUSEI (100), as the
+        /// caller sends it, it is free and the tutorial moves on to SKILL (110). Answers {user_item, team_member}.
         /// </summary>
         private object Kakusei(JsonData p)
         {
@@ -65,7 +65,7 @@ namespace GameServer
             {
                 return false;
             }
-            bool tutorial = Int(p, "tutorial") == 1;
+            bool tutorial = Int(p, "tutorial") == 1 && user.status.tutorial_state == 100;
             if (!tutorial)
             {
                 JsonData player = master.Player(member.player_id);
@@ -77,7 +77,7 @@ namespace GameServer
                     return false;
                 }
             }
-            else if (user.status.tutorial_state == 100)
+            else
             {
                 user.status.tutorial_state = 110;
             }
@@ -89,7 +89,8 @@ namespace GameServer
         /// <summary>
         /// {player_id, skill_id, skill_level, tutorial?}: the next level of one of the player's
         /// skills, for the level's items (item1..3) and MOUKODAMASHII (ticket_count). With the
-        /// tutorial flag it is free, and the tutorial moves on from SKILL (110) to END (1000).
+        /// tutorial flag in SKILL (110), as the caller sends it, it is free and the tutorial moves
+        /// on to END (1000).
         /// </summary>
         private object AcquireSkill(JsonData p)
         {
@@ -112,7 +113,7 @@ namespace GameServer
                 return false;
             }
 
-            bool tutorial = Int(p, "tutorial") == 1;
+            bool tutorial = Int(p, "tutorial") == 1 && user.status.tutorial_state == 110;
             if (!tutorial)
             {
                 var costs = new List<KeyValuePair<int, int>>();
@@ -131,7 +132,7 @@ namespace GameServer
                     user.SpendItem(cost.Key, cost.Value);
                 }
             }
-            else if (user.status.tutorial_state == 110)
+            else
             {
                 user.status.tutorial_state = 1000;
             }
