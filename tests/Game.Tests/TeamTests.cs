@@ -149,6 +149,178 @@ public class TeamTests : Harness
     }
 }
 
+/// <summary>The member lists and the member detail screen.</summary>
+public class MemberListTests : Harness
+{
+    MonoBehaviour list;
+    GameObject contents;
+    Text sortLabel;
+    MemberDetail detail;
+
+    public MemberListTests()
+    {
+        OnScene("TeamMembers", () => ListScene(Build<TeamMembersList>()));
+        OnScene("AllPlayers", () => ListScene(Build<AllplayerAndMemberList>()));
+        OnScene("MemberDetail", () =>
+        {
+            detail = Build<MemberDetail>();
+            detail.skillPrefab = Prefabs.Make<SkillButton>(b => Child<Text>(b, "Name").text = "{NAME} Lv.{LEVEL}");
+            Child<Text>(detail.skillDetailPanel, "Name").text = "{DETAIL}";
+            detail.skillDetailPanel.gameObject.SetActive(false);
+            detail.kakuseImage.gameObject.AddComponent<Button>();
+        });
+        Login();
+    }
+
+    void ListScene(MonoBehaviour list)
+    {
+        this.list = list;
+        var fields = list.GetType();
+        contents = (GameObject)fields.GetField("contents").GetValue(list);
+        fields.GetField("prefab").SetValue(list, Prefabs.Make<TeamMemberButton>(b =>
+        {
+            Child<PlayerImage>(b, "RawImage");
+            Child<Text>(b, "Panel/ParamText");
+        }));
+        sortLabel = Child<Text>(list, "SortButton/Index");
+    }
+
+    void WaitLabel(string label)
+    {
+        RunUntil(() => sortLabel.text == label);
+    }
+
+    TeamMemberButton[] Cards()
+    {
+        return contents.GetComponentsInChildren<TeamMemberButton>().Where(c => c != null).ToArray();
+    }
+
+    int[] Shown()
+    {
+        return Cards().Select(c => c.transform.Find("RawImage").GetComponent<PlayerImage>().playerId).ToArray();
+    }
+
+    static void AssertSorted(int[] values, bool descending)
+    {
+        Assert.Equal(descending ? values.OrderByDescending(v => v) : values.OrderBy(v => v), values);
+    }
+
+    static int Value(int playerId, Func<TeamMemberData, int> member, Func<PlayerData, int> player)
+    {
+        var m = TeamMemberManager.Instance.Get(playerId);
+        return m != null ? member(m) : player(PlayerMaster.Instance.Get(playerId));
+    }
+
+    [Fact]
+    public void TeamMembersListSortsHighestFirstAndOpensPromotion()
+    {
+        StandIn.LoadFirstScene("TeamMembers");
+        var list = (TeamMembersList)this.list;
+        var orders = new[] { "巧打力", "長打力", "走力", "巧打力" };
+        Func<TeamMemberData, int>[] keys = { m => m.technique, m => m.power, m => m.run, m => m.technique };
+        for (var i = 0; i < orders.Length; i++)
+        {
+            if (i > 0)
+            {
+                list.SortTeamMember();
+            }
+            WaitLabel(orders[i]);
+            Assert.Equal(8, Shown().Length);
+            AssertSorted(Shown().Select(id => keys[i](TeamMemberManager.Instance.Get(id))).ToArray(), true);
+        }
+        // In a tutorial the list sorts by the card's rank whatever the chosen order.
+        Run(UserManager.Instance.UpdateTutorialState(UserStatusData.TutorialState.KAKUSEI));
+        list.SortTeamMember();
+        WaitLabel("長打力");
+        AssertSorted(Shown().Select(id => PlayerMaster.Instance.Get(id).player_rank).ToArray(), true);
+
+        var first = Shown()[0];
+        Cards()[0].OnClick();
+        RunUntil(() => Loaded.Contains("KakuseiPreparation"));
+        Assert.Equal(first, KakuseiPreparation.playerId);
+    }
+
+    [Fact]
+    public void AllPlayersListCyclesItsSortOrdersAndOpensMemberDetail()
+    {
+        StandIn.LoadFirstScene("AllPlayers");
+        var list = (AllplayerAndMemberList)this.list;
+        WaitLabel("選手名");
+        var names = Shown().Select(id => PlayerMaster.Instance.Get(id).player_name).ToArray();
+        Assert.Equal(21, names.Length);
+        Assert.Equal(names.OrderBy(n => n), names);
+        // Players the user does not own are greyed.
+        Assert.Equal(0.4f, Cards().First(c => c.GetTeamMember() == null).transform.Find("RawImage").GetComponent<RawImage>().color.r);
+        Assert.Equal(1f, Cards().First(c => c.GetTeamMember() != null).transform.Find("RawImage").GetComponent<RawImage>().color.r);
+
+        list.SortPlayer();
+        WaitLabel("背番号");
+        var backNumbers = Shown().Select(id => PlayerMaster.Instance.Get(id).back_number).ToArray();
+        Assert.Equal(backNumbers.OrderBy(n => n), backNumbers);
+
+        var orders = new[] { "レアリティ", "巧打力", "長打力", "走力", "並び替え" };
+        Func<int, int>[] keys =
+        {
+            id => Value(id, m => m.rank, p => p.player_rank),
+            id => Value(id, m => m.technique, p => p.technique_init),
+            id => Value(id, m => m.power, p => p.power_init),
+            id => Value(id, m => m.run, p => p.run_init),
+            id => id,
+        };
+        for (var i = 0; i < orders.Length; i++)
+        {
+            list.SortPlayer();
+            WaitLabel(orders[i]);
+            AssertSorted(Shown().Select(keys[i]).ToArray(), false);
+        }
+        list.SortPlayer();
+        WaitLabel("選手名");
+
+        Cards().First(c => c.GetTeamMember() != null && c.GetTeamMember().player_id == 3).OnClick();
+        RunUntil(() => Loaded.Contains("MemberDetail"));
+        Assert.Equal(3, MemberDetail.playerId);
+    }
+
+    [Fact]
+    public void MemberDetailListsSkillsAndLeadsToSkillsAndPromotion()
+    {
+        lock (Server.State)
+        {
+            ServerUser.member_skills.Add(new GameServer.MemberSkillRow { user_id = UserManager.User.user_id, player_id = 1, skill_id = 1, skill_level = 2 });
+            ServerUser.team_members.Find(m => m.player_id == 2).rank = 5;
+        }
+        Run(MemberSkillManager.Instance.Sync());
+        Run(TeamMemberManager.Instance.Sync());
+
+        // A member at the top rank cannot be promoted.
+        MemberDetail.playerId = 2;
+        StandIn.LoadFirstScene("MemberDetail");
+        StandIn.Frame();
+        Assert.Same(detail.kakuseMaxSprite, detail.kakuseImage.sprite);
+        Assert.False(detail.kakuseImage.GetComponent<Button>().interactable);
+        Assert.Equal(0, detail.skillContents.transform.childCount);
+
+        MemberDetail.playerId = 1;
+        StandIn.LoadFirstScene("MemberDetail");
+        StandIn.Frame();
+        Assert.True(detail.kakuseImage.GetComponent<Button>().interactable);
+        var skill = detail.skillContents.GetComponentInChildren<SkillButton>();
+        Assert.Equal("Contact up Lv.2", skill.transform.Find("Name").GetComponent<Text>().text);
+        skill.OnClick();
+        Assert.True(detail.skillDetailPanel.gameObject.activeSelf);
+        Assert.Equal("Contact up, level 2", detail.skillDetailPanel.transform.Find("Name").GetComponent<Text>().text);
+        detail.skillDetailPanel.OnClick();
+        RunUntil(() => Loaded.Contains("SkillPlayerDetail"));
+        Assert.Equal(1, SkillPlayerDetail.playerId);
+
+        StandIn.LoadFirstScene("MemberDetail");
+        StandIn.Frame();
+        detail.OnClick();
+        RunUntil(() => Loaded.Contains("KakuseiPreparation"));
+        Assert.Equal(1, KakuseiPreparation.playerId);
+    }
+}
+
 /// <summary>Prefabs that the scenes' scripts instantiate.</summary>
 static class Prefabs
 {
