@@ -80,23 +80,29 @@ public class PromotionAndSkillTests : Harness
         return Child<ItemView>(itemList, name).gameObject;
     }
 
-    static void SetMember(int playerId, int rank, int exp)
+    // Changes the user's state on the server; reads need no lock once a request has ended.
+    static void OnServer(System.Action<GameServer.UserState> work)
     {
         lock (Server.State)
         {
-            var member = ServerUser.Member(playerId);
+            work(ServerUser);
+        }
+    }
+
+    static void SetMember(int playerId, int rank, int exp)
+    {
+        OnServer(u =>
+        {
+            var member = u.Member(playerId);
             member.rank = rank;
             member.exp = exp;
-        }
+        });
         Run(TeamMemberManager.Instance.Sync());
     }
 
     static void SetItem(int itemId, int amount, bool sync = true)
     {
-        lock (Server.State)
-        {
-            ServerUser.Item(itemId).amount = amount;
-        }
+        OnServer(u => u.Item(itemId).amount = amount);
         if (sync)
         {
             Run(UserItemManager.Instance.Sync());
@@ -105,11 +111,13 @@ public class PromotionAndSkillTests : Harness
 
     static void SetSkill(int playerId, int skillId, int level)
     {
-        lock (Server.State)
-        {
-            ServerUser.member_skills.Add(new GameServer.MemberSkillRow { user_id = UserManager.User.user_id, player_id = playerId, skill_id = skillId, skill_level = level });
-        }
+        OnServer(u => u.member_skills.Add(new GameServer.MemberSkillRow { user_id = UserManager.User.user_id, player_id = playerId, skill_id = skillId, skill_level = level }));
         Run(MemberSkillManager.Instance.Sync());
+    }
+
+    static int SkillLevel()
+    {
+        return ServerUser.member_skills.Single(s => s.player_id == 1).skill_level;
     }
 
     static string Text(GameObject o)
@@ -154,11 +162,7 @@ public class PromotionAndSkillTests : Harness
 
         prep.OnClick();
         RunUntil(() => Loaded.Contains("KakuseiEnsyutsu"));
-        lock (Server.State)
-        {
-            Assert.Equal(2, ServerUser.Member(1).rank);
-            Assert.Equal(5, ServerUser.ItemAmount(26));
-        }
+        Assert.Equal(new[] { 2, 5 }, new[] { ServerUser.Member(1).rank, ServerUser.ItemAmount(26) });
         StandIn.Frame();
         Assert.Equal(2, reveal.PlayerCardImageNew.rank);
         Assert.Equal(1, reveal.PlayerCardImageOld.rank);
@@ -199,10 +203,7 @@ public class PromotionAndSkillTests : Harness
         SetItem(26, 0, false);
         prep.OnClick();
         RunUntil(() => Loaded.Contains("MemberDetail"));
-        lock (Server.State)
-        {
-            Assert.Equal(1, ServerUser.Member(1).rank);
-        }
+        Assert.Equal(1, ServerUser.Member(1).rank);
     }
 
     [Fact]
@@ -215,11 +216,7 @@ public class PromotionAndSkillTests : Harness
 
         prep.OnClick();
         RunUntil(() => Loaded.Contains("KakuseiEnsyutsu"));
-        lock (Server.State)
-        {
-            Assert.Equal(2, ServerUser.Member(1).rank);
-            Assert.Equal(30, ServerUser.ItemAmount(26));
-        }
+        Assert.Equal(new[] { 2, 30 }, new[] { ServerUser.Member(1).rank, ServerUser.ItemAmount(26) });
         Assert.Equal(UserStatusData.TutorialState.SKILL, UserManager.UserStatus.tutorial_state);
 
         StandIn.Frame();
@@ -251,11 +248,7 @@ public class PromotionAndSkillTests : Harness
 
         panel.OnClick();
         RunUntil(() => Loaded.Contains("SkillSuccess"));
-        lock (Server.State)
-        {
-            Assert.Equal(1, ServerUser.member_skills.Single(s => s.player_id == 1).skill_level);
-            Assert.Equal(2, ServerUser.ItemAmount(13));
-        }
+        Assert.Equal(new[] { 1, 2 }, new[] { SkillLevel(), ServerUser.ItemAmount(13) });
         Assert.Equal(1, MemberSkillManager.Instance.GetMemberSkills(1).Single().skill_level);
         StandIn.Frame();
         Assert.Equal(1, success.playerImage.playerId);
@@ -277,11 +270,7 @@ public class PromotionAndSkillTests : Harness
         OpenMessageBox().ClickOKButton();
         StandIn.Frame();
         Assert.DoesNotContain("SkillSuccess", Loaded);
-        lock (Server.State)
-        {
-            Assert.Equal(1, ServerUser.member_skills.Single(s => s.player_id == 1).skill_level);
-            Assert.Equal(3, ServerUser.ItemAmount(13));
-        }
+        Assert.Equal(new[] { 1, 3 }, new[] { SkillLevel(), ServerUser.ItemAmount(13) });
 
         // One item short: that item is dimmed and the button is off, with the no-get look as tickets are short too.
         SetItem(14, 1);
@@ -306,12 +295,7 @@ public class PromotionAndSkillTests : Harness
 
         panel.OnClick();
         RunUntil(() => Loaded.Contains("SkillSuccess"));
-        lock (Server.State)
-        {
-            Assert.Equal(1, ServerUser.member_skills.Single(s => s.player_id == 1).skill_level);
-            Assert.Equal(0, ServerUser.ItemAmount(13));
-            Assert.Equal(1000, ServerUser.status.tutorial_state);
-        }
+        Assert.Equal(new[] { 1, 0, 1000 }, new[] { SkillLevel(), ServerUser.ItemAmount(13), ServerUser.status.tutorial_state });
         Assert.Equal(UserStatusData.TutorialState.END, UserManager.UserStatus.tutorial_state);
 
         // With the tutorial at its end the skill screen sends the player Home.

@@ -21,8 +21,7 @@ public class TeamTests : Harness
                 for (var j = 1; j <= 4; j++)
                 {
                     Child<Text>(list, "EditPlayerPanel" + j + "/OrderNumber");
-                    Child<Text>(list, "EditPlayerPanel" + j + "/MemberCard/Name").text = "{NAME}";
-                    Child<MemberCardButton>(list, "EditPlayerPanel" + j + "/MemberCard");
+                    Named<MemberCardButton>(list, "EditPlayerPanel" + j + "/MemberCard");
                 }
                 return list.gameObject;
             }).ToArray();
@@ -34,10 +33,8 @@ public class TeamTests : Harness
             select.memberCardPrefab = Prefabs.Make<MemberCardButton>(c => Child<Text>(c, "Name").text = "{NAME}");
             select.changePlayerConfirmPanel.SetActive(false);
             // Fill gives every PlayerView field the scene's first one, the selected card.
-            select.fromPlayerView = Child<PlayerView>(select.changePlayerConfirmPanel.transform, "From");
-            select.toPlayerView = Child<PlayerView>(select.changePlayerConfirmPanel.transform, "To");
-            Child<Text>(select.fromPlayerView, "Name").text = "{NAME}";
-            Child<Text>(select.toPlayerView, "Name").text = "{NAME}";
+            select.fromPlayerView = Named<PlayerView>(select.changePlayerConfirmPanel.transform, "From");
+            select.toPlayerView = Named<PlayerView>(select.changePlayerConfirmPanel.transform, "To");
         });
         Login();
         StandIn.LoadFirstScene("EditTeam");
@@ -54,6 +51,13 @@ public class TeamTests : Harness
         return Enumerable.Range(1, 4).Select(j => Card(team, j).playerId).ToArray();
     }
 
+    // A view at the path with a "Name" text that shows the player's name.
+    static T Named<T>(Component parent, string path) where T : Component
+    {
+        Child<Text>(parent, path + "/Name").text = "{NAME}";
+        return Child<T>(parent, path);
+    }
+
     static string Name(Component view)
     {
         return view.transform.Find("Name").GetComponent<Text>().text;
@@ -61,11 +65,8 @@ public class TeamTests : Harness
 
     static int[] ServerOrder(int number)
     {
-        lock (Server.State)
-        {
-            var o = ServerUser.team_orders.Find(r => r.order_number == number);
-            return new[] { o.player_id1, o.player_id2, o.player_id3, o.player_id4 };
-        }
+        var o = ServerUser.team_orders.Find(r => r.order_number == number);
+        return new[] { o.player_id1, o.player_id2, o.player_id3, o.player_id4 };
     }
 
     MemberCardButton[] OpenSelect(int team, int slot)
@@ -192,7 +193,7 @@ public class MemberListTests : Harness
 
     TeamMemberButton[] Cards()
     {
-        return contents.GetComponentsInChildren<TeamMemberButton>().Where(c => c != null).ToArray();
+        return contents.GetComponentsInChildren<TeamMemberButton>();
     }
 
     int[] Shown()
@@ -250,8 +251,9 @@ public class MemberListTests : Harness
         Assert.Equal(21, names.Length);
         Assert.Equal(names.OrderBy(n => n), names);
         // Players the user does not own are greyed.
-        Assert.Equal(0.4f, Cards().First(c => c.GetTeamMember() == null).transform.Find("RawImage").GetComponent<RawImage>().color.r);
-        Assert.Equal(1f, Cards().First(c => c.GetTeamMember() != null).transform.Find("RawImage").GetComponent<RawImage>().color.r);
+        Func<bool, float> shade = owned => Cards().First(c => (c.GetTeamMember() != null) == owned).transform.Find("RawImage").GetComponent<RawImage>().color.r;
+        Assert.Equal(0.4f, shade(false));
+        Assert.Equal(1f, shade(true));
 
         list.SortPlayer();
         WaitLabel("背番号");
