@@ -55,7 +55,8 @@ namespace GameServer
         /// <summary>
         /// {player_id, rank (current + 1), tutorial?}: a member at its level cap moves up one rank
         /// for the MOUKODAMASHII cost of its rank. With the tutorial flag in KAKUSEI (100), as the
-        /// caller sends it, it is free and the tutorial moves on to SKILL (110). Answers {user_item, team_member}.
+        /// caller sends it, it is free and the tutorial moves on to SKILL (110). Answers
+        /// {user_item, team_member}.
         /// </summary>
         private object Kakusei(JsonData p)
         {
