@@ -85,6 +85,6 @@ public class StaminaMessageBox : MonoBehaviour {
 	}
 
 	public void Close() {
-		Destroy(this);
+		Destroy(gameObject);
 	}
 }
