@@ -16,11 +16,10 @@ public class HeaderPanelController : MonoBehaviour {
 	void Update() {
 		float timeSpan = Time.time - UserManager.UserStatusStaminaTime;
 		int min = (int)( timeSpan / 60.0f );
-		// The +1 makes the countdown reach 0:00 on the last second; e.g. 10.4 s elapsed gives sec
-		// 11 and shows 0:48.
-		int sec = (int)( timeSpan % 60.0f ) + 1;
-		// The shown value is capped here, but the stored stamina_curr below is raised without a
-		// cap.
+		// The countdown reaches 0:00 on the last second; e.g. 10.4 s elapsed gives sec 10 and shows
+		// 0:49.
+		int sec = (int)( timeSpan % 60.0f );
+		// The shown value is capped here; the stored stamina_curr below is raised only up to it.
 		int stamina_curr = UserManager.UserStatus.stamina_curr + min;
 		if ( stamina_curr > UserManager.UserStatus.stamina_max ) {
 			stamina_curr = UserManager.UserStatus.stamina_max;
@@ -29,7 +28,7 @@ public class HeaderPanelController : MonoBehaviour {
 		// same amount, so the leftover seconds keep counting.
 		if( min > 0 ) {
 			UserManager.UserStatusStaminaTime += 60 * min;
-			UserManager.UserStatus.stamina_curr += min;
+			UserManager.UserStatus.stamina_curr = System.Math.Max( UserManager.UserStatus.stamina_curr, stamina_curr );
 		}
 
 		this.lifeText.text = stamina_curr + "/" + UserManager.UserStatus.stamina_max;
@@ -43,8 +42,6 @@ public class HeaderPanelController : MonoBehaviour {
 			this.timerText.text = "0:00";
 			return;
 		}
-		// sec is at most 60 here, so the minutes digit is 1 only at that instant and the display
-		// reads 1:-1.
 		this.timerText.text = string.Format( "{0}:{1:00}", ( sec >= 60 ) ? 1 : 0, 59 - sec % 60 );
 	}
 

@@ -16,11 +16,10 @@ public class TicketPanelController : MonoBehaviour {
 	void Update() {
 		float timeSpan = Time.time - UserManager.UserStatusTicketTime;
 		int min = (int)( timeSpan / 5400.0f );
-		// The +1 makes the countdown reach 00:00; e.g. 100.2 s elapsed gives sec 101 and shows
-		// 88:18.
-		int sec = (int)( timeSpan % 5400.0f ) + 1;
-		// The shown value is capped here, but the stored ticket_curr below is raised without a
-		// cap.
+		// The countdown reaches 00:00 on the last second; e.g. 100.2 s elapsed gives sec 100 and
+		// shows 88:19.
+		int sec = (int)( timeSpan % 5400.0f );
+		// The shown value is capped here; the stored ticket_curr below is raised only up to it.
 		int ticket_curr = UserManager.UserStatus.ticket_curr + min;
 		if ( ticket_curr > UserManager.UserStatus.ticket_max ) {
 			ticket_curr = UserManager.UserStatus.ticket_max;
@@ -29,7 +28,7 @@ public class TicketPanelController : MonoBehaviour {
 		// each, keeping the remainder.
 		if( min > 0 ) {
 			UserManager.UserStatusTicketTime += 5400 * min;
-			UserManager.UserStatus.ticket_curr += min;
+			UserManager.UserStatus.ticket_curr = System.Math.Max( UserManager.UserStatus.ticket_curr, ticket_curr );
 		}
 
 		this.lifeText.text = ticket_curr + "/" + UserManager.UserStatus.ticket_max;
@@ -41,7 +40,7 @@ public class TicketPanelController : MonoBehaviour {
 			this.timerText.text = "0:00";
 			return;
 		}
-		// 89 - sec / 60 counts the 90 minutes down; sec is at most 5400, where it shows -1:59.
+		// 89 - sec / 60 counts the 90 minutes down.
 		this.timerText.text = string.Format( "{0:00}:{1:00}", 89 - sec / 60, 59 - sec % 60 );
 	}	
 
