@@ -50,19 +50,24 @@ namespace GameServer
         }
 
         /// <summary>
-        /// {type "item"|"megaphone"}: one stamina item or 100 megaphones fill the stamina.
+        /// {type "item"|"megaphone"}: one stamina item or 100 megaphones fill the stamina. Full
+        /// stamina is refused (StaminaMessageBox disables both buttons then).
         /// </summary>
         private object RecoverStamina(JsonData p)
         {
             UserState user = Auth(p);
             string type = Str(p, "type");
-            if (user == null || !(type == "item" ? user.SpendItem(1, 1) : type == "megaphone" && user.SpendMegaphones(100)))
+            if (user == null)
             {
                 return false;
             }
             StatusRow status = user.status;
             status.Refresh();
-            status.stamina_curr = Math.Max(status.stamina_curr, status.stamina_max);
+            if (status.stamina_curr >= status.stamina_max || !(type == "item" ? user.SpendItem(1, 1) : type == "megaphone" && user.SpendMegaphones(100)))
+            {
+                return false;
+            }
+            status.stamina_curr = status.stamina_max;
             status.Refresh();
             return status;
         }
@@ -140,7 +145,7 @@ namespace GameServer
 
         /// <summary>
         /// The ad lottery, once ad_present_date has passed: one item present into the present box.
-        /// Answers the present (PresentData) or null.
+        /// Answers the present (PresentData), or false before the date.
         /// </summary>
         private object AdGetPresent(JsonData p)
         {
@@ -148,12 +153,12 @@ namespace GameServer
             string date = user == null ? null : user.status.ad_present_date;
             if (date == null || ParseTime(date) > DateTime.Now)
             {
-                return null;
+                return false;
             }
             List<JsonData> items = master.Rows("presents").Where(r => Int(r, "present_type") == 2 && Int(r, "status") != 0).ToList();
             if (items.Count == 0)
             {
-                return null;
+                return false;
             }
             JsonData present = items[random.Next(items.Count)];
             AddPresent(user, Int(present, "present_id"));
