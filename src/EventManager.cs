@@ -3,8 +3,9 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 
 /// <summary>
-/// Moves between scenes and panels. Each move made with history leaves one entry saying how to
-/// undo it: the scene left behind, or the additive scene or panel opened. Back undoes the latest.
+/// Moves between scenes and panels. Moves made with history are recorded: the scenes visited
+/// (from the one where the history began), and the additive scenes and panels opened. Back undoes
+/// the latest: it closes a panel or an additive scene, or returns to the scene before this one.
 /// </summary>
 public class EventManager
 {
@@ -27,12 +28,19 @@ public class EventManager
         }
     }
 
-    public void NextScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single, bool isMaster = false)
+    public void NextScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single, bool isMaster = true)
     {
         if (isMaster)
         {
-            string back = mode == LoadSceneMode.Single ? Application.loadedLevelName : sceneName;
-            histories.Push(new History { sceneName = back, mode = mode });
+            if (histories.Count == 0 && mode == LoadSceneMode.Single)
+            {
+                histories.Push(new History { sceneName = Application.loadedLevelName });
+            }
+            // The same scene twice in a row is recorded once.
+            if (histories.Count == 0 || histories.Peek().sceneName != sceneName)
+            {
+                histories.Push(new History { sceneName = sceneName, mode = mode });
+            }
         }
         SceneManager.LoadScene(sceneName, mode);
     }
@@ -53,21 +61,35 @@ public class EventManager
 
     public void Back()
     {
+        DropClosedPanels();
         if (histories.Count == 0)
         {
             return;
         }
-        History history = histories.Pop();
+        History history = histories.Peek();
         if (history.panel != null)
         {
+            histories.Pop();
             history.panel.SetActive(false);
         }
         else if (history.mode == LoadSceneMode.Additive)
         {
+            histories.Pop();
             SceneManager.UnloadScene(history.sceneName);
         }
-        else if (history.sceneName != null)
+        else
         {
+            // The latest scene recorded is this one, unless the player left it without history.
+            if (history.sceneName == Application.loadedLevelName)
+            {
+                histories.Pop();
+                DropClosedPanels();
+                if (histories.Count == 0)
+                {
+                    return;
+                }
+                history = histories.Peek();
+            }
             SceneManager.LoadScene(history.sceneName);
         }
     }
@@ -76,6 +98,15 @@ public class EventManager
     public void PopHistory()
     {
         if (histories.Count > 0)
+        {
+            histories.Pop();
+        }
+    }
+
+    // Panels of a scene that has gone are closed already.
+    private void DropClosedPanels()
+    {
+        while (histories.Count > 0 && histories.Peek().sceneName == null && histories.Peek().panel == null)
         {
             histories.Pop();
         }

@@ -156,7 +156,7 @@ namespace UnityEngine
         /// <summary>
         /// Gives each unset reference field of a script (public or [SerializeField]) a fresh object:
         /// a child object holding the component, or a blank asset; array elements too. A script of
-        /// the game that the scenes already hold is used instead of a fresh one.
+        /// the game that a scene holds on a root object is used instead of a fresh one.
         /// </summary>
         public static void Fill(Component component)
         {
@@ -200,7 +200,7 @@ namespace UnityEngine
                 var isGameScript = type.Assembly != typeof(Object).Assembly;
                 if (isGameScript && holder.gameObject.scene != null)
                 {
-                    var existing = Engine.SceneObjects().Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
+                    var existing = Engine.SceneObjects().Where(o => o.transform.parent == null).Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
                     if (existing != null)
                     {
                         return existing;

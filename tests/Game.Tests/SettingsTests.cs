@@ -126,6 +126,45 @@ public class SettingsTests : Harness
         Assert.Equal(new[] { "Option" }, Loaded);
     }
 
+    // GetPresent (after a game not clearing the quest) and GameOver's Exit drop history entries
+    // and load their scene without EventManager; Back still returns where the player came from.
+    [Fact]
+    public void HistoryDroppedByTheGameStillLeadsBack()
+    {
+        Login();
+        Inning.stage = StageMaster.Instance.Get(1);
+        StandIn.LoadFirstScene("Home");
+        foreach (var scene in new[] { "Quest", "Stage", "Inning" })
+        {
+            EventManager.Instance.NextScene(scene, LoadSceneMode.Single, true);
+            StandIn.Frame();
+        }
+        SceneManager.LoadScene("GameClear");
+        StandIn.Frame();
+        EventManager.Instance.NextScene("GetPresent", LoadSceneMode.Single);
+        StandIn.Frame();
+        BattingResultData.Instance.user_quest = new UserQuestData();
+        Build<GetPresent>().OnNextButton();
+        StandIn.Frame();
+        Loaded.Clear();
+        Build<BackButton>().OnClick();
+        StandIn.Frame();
+        Assert.Equal(new[] { "Quest" }, Loaded);
+
+        EventManager.Instance.NextScene("Stage", LoadSceneMode.Single, true);
+        StandIn.Frame();
+        EventManager.Instance.NextScene("Inning", LoadSceneMode.Single, true);
+        StandIn.Frame();
+        SceneManager.LoadScene("GameOver", LoadSceneMode.Additive);
+        StandIn.Frame();
+        Build<GameOver>().Exit();
+        StandIn.Frame();
+        Loaded.Clear();
+        Build<BackButton>().OnClick();
+        StandIn.Frame();
+        Assert.Equal(new[] { "Stage" }, Loaded);
+    }
+
     [Fact]
     public void TabsSwitchAndTheSplashMovesOnAfterItsTime()
     {
