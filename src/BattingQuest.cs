@@ -24,6 +24,9 @@ public class BattingQuest : BattingBase {
 	public override void Start (SystemManager systemManager) {
 		base.Start (systemManager);
 		this.systemManager = systemManager;
+		// リトライでは前の試合の成績を持ち越さない
+		this.hitCount = this.twoBaseHitCount = this.threeBaseHitCount = this.homerunCount = this.beforeScore = 0;
+		this.batterPerformance = new int[4,10];
 		SceneManager.UnloadScene ("Loading");
 		ballCount = this.stage.ball_limit == 0 ? -1 : this.stage.ball_limit;
 		systemManager.outCount = this.stage.out_limit == 0 ? 0 : 3-this.stage.out_limit;
@@ -221,7 +224,7 @@ public class BattingQuest : BattingBase {
 	public void Resume () {
 		// ゲームやり直し
 		this.ballCount = this.stage.ball_limit == 0 ? -1 : this.stage.ball_limit;
-		this.systemManager.outCount = 3-this.stage.out_limit;
+		this.systemManager.outCount = this.stage.out_limit == 0 ? 0 : 3-this.stage.out_limit;
 		this.systemManager.InitPlayCondition ();
 		this.systemManager.GetRunnerSituation ();
 		SceneManager.UnloadScene ("GameOver");

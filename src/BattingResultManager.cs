@@ -64,7 +64,7 @@ public class BattingResultManager : MonoBehaviour
     /// </summary>
     public bool isBuntMeet = false;//バントヒットになるか
     /// <summary>
-    /// Set when the bunt advance roll succeeds and never cleared here.
+    /// Set by each bunt's advance roll.
     /// </summary>
     public bool isBuntSuccess = false;//バント成功するか
     public ToggleGroup toggleGroup;
@@ -417,6 +417,7 @@ public class BattingResultManager : MonoBehaviour
                         successProbability = 100;
                     }
                     // Dice runs 1 to 100, so 100% always succeeds and 50% succeeds half the time.
+                    isBuntSuccess = false;
                     if (buntDice <= successProbability)
                     {
                         //進塁の抽選	走力+技術－（球速+制球力）
