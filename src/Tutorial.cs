@@ -93,11 +93,14 @@ public class Tutorial : MonoBehaviour
 		param["user_name"] = UserManager.User.user_name;
 		yield return StartCoroutine(webApi.RequestApi("createInitialMember", param, false));
 		
-		// On failure the coroutine stops here and leaves the Loading scene loaded.
+		// On failure the coroutine stops here and the OK button takes a retry.
 		if (webApi.GetResult() == "false")
 		{
+			SceneManager.UnloadScene("Loading");
+			tutorialPlate[0].transform.FindChild("OkButton").GetComponent<Button>().interactable = true;
 			yield break;
 		}
+		UserManager.Instance.Save();
 
 		yield return TeamMemberManager.Instance.Sync();
 		yield return TeamOrderManager.Instance.Sync();
