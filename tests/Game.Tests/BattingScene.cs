@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -16,7 +15,6 @@ public class BattingScene
     public ControlManager Control;
     public UIManager Ui;
     public BallManager Ball;
-    public BattingResultManager Result;
     public GameOver GameOver;
     public Transform Canvas;
 
@@ -48,7 +46,9 @@ public class BattingScene
         Canvas.Find("TimeDetailPanel").gameObject.SetActive(false);
         Harness.Child<Text>(Canvas, "TutorialPanel/Text").transform.parent.gameObject.SetActive(false);
 
-        // The scripts wake together, once each one's references are set.
+        // The scripts wake together, once each one's references are set. They update in this order:
+        // ControlManager before BallManager, so that a tap is judged against the ball where the
+        // host saw it after the last frame.
         var types = new[] { typeof(SystemManager), typeof(ControlManager), typeof(UIManager), typeof(BatterInfo),
             typeof(PitcherInfo), typeof(BallManager), typeof(BattingResultManager), typeof(CameraManager) };
         var scripts = types.Select(t => { var go = new GameObject(t.Name); go.SetActive(false); return go.AddComponent(t); }).ToList();
@@ -56,7 +56,6 @@ public class BattingScene
         Control = (ControlManager)scripts[1];
         Ui = (UIManager)scripts[2];
         Ball = (BallManager)scripts[5];
-        Result = (BattingResultManager)scripts[6];
 
         StandIn.BuildingAssets = true;
         Ui.resultLogoPrefab = Ui.stealLogoPrefab = new GameObject("ResultLogo", typeof(Image), typeof(Animator));

@@ -29,12 +29,12 @@ public class BattingTests : Harness
     }
 
     /// <summary>The user's progress in a quest on the server, as earlier games would have left it.</summary>
-    static void Progress(int questId, int progress, bool cleared = false)
+    static void Progress(int questId, int progress)
     {
         lock (Server.State)
         {
             ServerUser.user_quests.Add(new GameServer.QuestRow { user_quest_id = ++Server.State.last_user_quest_id,
-                user_id = UserManager.User.user_id, quest_id = questId, progress = progress, cleared = cleared });
+                user_id = UserManager.User.user_id, quest_id = questId, progress = progress });
         }
     }
 
