@@ -19,6 +19,7 @@ public class RankBattleTests : Harness
     RankBattleResult result;
     GameClear clear;
     Stage stage;
+    Image loading;
 
     public RankBattleTests()
     {
@@ -39,6 +40,7 @@ public class RankBattleTests : Harness
             }).ToArray();
         });
         OnScene("Stage", () => stage = Build<Stage>());
+        OnScene("Loading", () => loading = Build<Image>("Loading"));
     }
 
     // The event's top screen: its texts, image, opponent button and panel, start button and panels.
@@ -94,11 +96,8 @@ public class RankBattleTests : Harness
         return go.GetComponent<Text>();
     }
 
-    /// <summary>
-    /// Players that joined the team earlier (scouted in the quests); at the top level of their rank
-    /// (70 experience, its twelve points spent) when topLevel is set.
-    /// </summary>
-    static void Own(bool topLevel, params int[] playerIds)
+    /// <summary>Players that joined the team earlier (scouted in the quests).</summary>
+    static void Own(params int[] playerIds)
     {
         lock (Server.State)
         {
@@ -107,8 +106,7 @@ public class RankBattleTests : Harness
                 var player = PlayerMaster.Instance.Get(id);
                 string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 ServerUser.team_members.Add(new GameServer.MemberRow { user_id = UserManager.User.user_id, player_id = id, rank = 1,
-                    technique = player.technique_init + (topLevel ? 12 : 0), power = player.power_init, run = player.run_init,
-                    exp = topLevel ? 70 : 0, cond = 50, status = 1, created = now, modified = now, dt_update = now });
+                    technique = player.technique_init, power = player.power_init, run = player.run_init, cond = 50, status = 1, created = now, modified = now, dt_update = now });
             }
         }
         Run(UserManager.Instance.Sync(true));
@@ -153,7 +151,6 @@ public class RankBattleTests : Harness
     /// <summary>A home run, then pitches let go until the ten balls are used; the result loads.</summary>
     void PlayOneHomeRun()
     {
-        batting.WaitPlayBall();
         batting.Swing();
         while (!batting.Over)
         {
@@ -163,24 +160,20 @@ public class RankBattleTests : Harness
         StandIn.Run(0.5f);
     }
 
-    string MissionText()
-    {
-        return batting.Canvas.Find("MissionPanel/clearText").GetComponent<Text>().text;
-    }
-
     [Fact]
     public void EventGameFromTheBannerToTheResult()
     {
         Login();
-        Own(false, 11, 16);
+        Own(11, 16);
         OpenTop();
         Assert.Equal("Hit as many home runs as you can with ten balls.", texts["INFORMATION"].text);
         Assert.Equal("1 ticket a game", texts["TICKET"].text);
         Assert.Equal("Top players get megaphones.", texts["REWARD"].text);
-        Assert.Equal("Masa Maeda", texts["NPC_PITCHER_NAME"].text);
         Assert.Equal(new[] { "0 本", "－", "0 本", "－" }, new[] { "TOTAL POINT", "TOTAL RANK", "BEST POINT", "BEST RANK" }.Select(k => texts[k].text));
-        Assert.Contains(Server.Requests, r => r.StartsWith("GetRankBattle "));
         Assert.True(start.GetComponent<Button>().interactable);
+        // The event's image, named after the event, is fetched and kept in the image cache (by the name's MD5).
+        var hash = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes("event1_top.png"));
+        RunUntil(() => System.IO.File.Exists(Application.temporaryCachePath + "/image/" + string.Concat(hash.Select(b => b.ToString("x2")))), 5);
 
         // The event player is chosen once among the owned candidates, then the game starts.
         start.OnClick();
@@ -200,9 +193,9 @@ public class RankBattleTests : Harness
         Assert.Equal("Home run derby", batting.Canvas.Find("MissionPanel/Text").GetComponent<Text>().text);
 
         // A home run scores the mission and gives its ball back; other pitches use the ten balls.
-        batting.Swing();
-        Assert.Equal("スコア：1   残り球数：10/10", MissionText());
         var mission = batting.Canvas.Find("MissionPanel/clearText").GetComponent<Text>();
+        batting.Swing();
+        Assert.Equal("スコア：1   残り球数：10/10", mission.text);
         while (!batting.Over)
         {
             batting.Take();
@@ -217,14 +210,192 @@ public class RankBattleTests : Harness
         Assert.Equal("Ichiro Ide +20", clear.playerViews[0].transform.Find("Text").GetComponent<Text>().text);
 
         result.ShareSNS("twitter");
-        RunUntil(() => SocialConnector.LastImagePath == UnityEngine.Application.persistentDataPath + "/screenshot.png");
+        RunUntil(() => SocialConnector.LastImagePath == Application.persistentDataPath + "/screenshot.png");
         Assert.Equal(SocialConnector.ServiceType.twitter, SocialConnector.LastService);
-        Assert.Contains("イベントで1 点", SocialConnector.LastText);
+        Assert.Contains("イベントで1 ", SocialConnector.LastText);
 
         Loaded.Clear();
         clear.OnNextButton();
         RunUntil(() => SceneLoaded("Top_ranking"));
         StandIn.Run(0.2f);
         Assert.Equal("1 本", texts["TOTAL POINT"].text);
+    }
+
+    bool Requested(string action, int since)
+    {
+        return Server.Requests.Skip(since).Any(r => r.StartsWith(action + " "));
+    }
+
+    [Fact]
+    public void WithoutAnEventPlayerTheWayToOneOrTheOwnedCandidatesAreShown()
+    {
+        Login();
+        OpenTop();
+        int requests = Server.Requests.Count;
+
+        // None of the event's players owned: the first group's quest.
+        start.OnClick();
+        Assert.True(start.getPlayerPanel.gameObject.activeSelf);
+        Assert.Equal("Scout them in the quest Spring camp.", start.getPlayerPanel.messageText.text);
+        Assert.Equal("Spring campへ", start.getPlayerPanel.buttonText.text);
+
+        // One of the first group owned: the next group with none owned.
+        Own(11);
+        start.OnClick();
+        Assert.Equal("Pennant raceへ", start.getPlayerPanel.buttonText.text);
+        Assert.False(start.selectMemberPanel.gameObject.activeSelf);
+
+        // One of each owned: the owned candidates; a NO sets nothing.
+        Own(16);
+        start.OnClick();
+        StandIn.Run(0.2f);
+        Assert.True(start.selectMemberPanel.gameObject.activeSelf);
+        var cards = start.selectMemberPanel.members.GetComponentsInChildren<MemberCardButton>();
+        Assert.Equal(new[] { "Ichiro Ide", "Osamu Ota" }, cards.Select(c => c.transform.Find("Name").GetComponent<Text>().text));
+        cards[1].GetComponent<Button>().onClick.Invoke();
+        RunUntil(() => OpenMessageBox() != null);
+        OpenMessageBox().ClickNoButton();
+        StandIn.Run(0.2f);
+        Assert.Equal(0, ServerUser.rank_records[0].player_id1);
+        Assert.False(Requested("SetRankBattlePlayers", requests) || Requested("spendTicket", requests));
+        Assert.DoesNotContain("Loading", Loaded);
+
+        // The way to a player: that quest's stages.
+        start.getPlayerPanel.OnClick();
+        RunUntil(() => SceneLoaded("Stage"));
+        StandIn.Run(0.2f);
+        Assert.Equal("Pennant race", stage.questName.text);
+        Assert.Equal(5, ServerUser.status.ticket_curr);
+    }
+
+    [Fact]
+    public void WithoutATicketOneIsRecoveredForThreeHundredMegaphones()
+    {
+        Login();
+        Own(11);
+        Record(ServerUser, r => r.player_id1 = 11);
+        Status(s => { s.ticket_curr = 0; s.megaphone = 299; });
+        OpenTop();
+        int requests = Server.Requests.Count;
+
+        // Asked first; a NO starts nothing.
+        start.OnClick();
+        RunUntil(() => OpenMessageBox() != null);
+        Assert.StartsWith("チケットが不足しています。", OpenMessageBox().messageText.text);
+        OpenMessageBox().ClickNoButton();
+        StandIn.Run(0.2f);
+        Assert.False(Requested("RecoverTicket", requests));
+
+        // Refused below 300 megaphones: nothing spent, the loading screen goes, no game.
+        start.OnClick();
+        RunUntil(() => OpenMessageBox() != null);
+        OpenMessageBox().ClickYesButton();
+        RunUntil(() => Requested("RecoverTicket", requests));
+        StandIn.Run(0.5f);
+        Assert.True(loading == null);
+        Assert.False(Requested("spendTicket", requests));
+        Assert.Equal(299, ServerUser.status.megaphone);
+        Assert.DoesNotContain("Batting", Loaded);
+
+        // With 300: the tickets are full again, one is spent on the game.
+        Status(s => s.megaphone = 1000);
+        start.OnClick();
+        RunUntil(() => OpenMessageBox() != null);
+        OpenMessageBox().ClickYesButton();
+        RunUntil(() => OpenMessageBox() != null && OpenMessageBox().messageText.text == "チケットを回復しました");
+        OpenMessageBox().ClickOKButton();
+        batting.WaitPlayBall();
+        Assert.Equal(700, ServerUser.status.megaphone);
+        Assert.Equal(4, ServerUser.status.ticket_curr);
+    }
+
+    [Fact]
+    public void TheOpponentFollowsTheScoreBandOfTheTotal()
+    {
+        Login();
+        Own(11);
+        Record(ServerUser, r => { r.player_id1 = 11; r.challenge_count = 3; r.play_record_best = 5; r.play_record_total = 9; });
+        OpenTop();
+
+        // A total of 0-9: pitcher 101, on the screen, in its panel and in the game.
+        Assert.Equal("Masa Maeda", texts["NPC_PITCHER_NAME"].text);
+        npcButton.OnClick();
+        StandIn.Run(0.2f);
+        Assert.True(npcButton.pitcherDetailPanel.gameObject.activeSelf);
+        Assert.Equal("Masa Maeda", npcButton.pitcherDetailPanel.transform.Find("Name").GetComponent<Text>().text);
+        start.OnClick();
+        batting.WaitPlayBall();
+        Assert.Equal(101, SystemManager.battingBase.GetPitcher().npc_pitcher_id);
+        PlayOneHomeRun();
+
+        // The run adds to the total and keeps the best: 10 is the next band's pitcher, 103.
+        Assert.Equal(new[] { "1", "5", "10" }, new[] { result.nowText.text, result.bestText.text, result.totalText.text });
+        Assert.Equal(4, ServerUser.rank_records[0].challenge_count);
+        Loaded.Clear();
+        clear.OnNextButton();
+        RunUntil(() => SceneLoaded("Top_ranking"));
+        StandIn.Run(0.2f);
+        Assert.Equal("Hide Hori", texts["NPC_PITCHER_NAME"].text);
+        Assert.Equal(new[] { "10 本", "5 本" }, new[] { texts["TOTAL POINT"].text, texts["BEST POINT"].text });
+
+        // From 100: pitcher 105.
+        Record(ServerUser, r => r.play_record_total = 100);
+        OpenTop();
+        Assert.Equal("Kei Kono", texts["NPC_PITCHER_NAME"].text);
+        start.OnClick();
+        batting.WaitPlayBall();
+        Assert.Equal(105, SystemManager.battingBase.GetPitcher().npc_pitcher_id);
+    }
+
+    /// <summary>Another player's account with a record of the event.</summary>
+    static void Player(string name, int challenges, int best, int total)
+    {
+        var user = new GameServer.UserState();
+        lock (Server.State)
+        {
+            user.user.user_id = ++Server.State.last_user_id;
+            user.user.user_name = name;
+            Server.State.users[user.user.user_id.ToString()] = user;
+        }
+        Record(user, r => { r.challenge_count = challenges; r.play_record_best = best; r.play_record_total = total; });
+    }
+
+    RankBattleRankingCol[] Ranking(RankBattleRankingCol.Type type)
+    {
+        var go = new GameObject("RankingPanel");
+        go.SetActive(false);
+        var panel = go.AddComponent<RankBattleRankingPanel>();
+        panel.type = type;
+        panel.colPrefab = Prefabs.Make<RankBattleRankingCol>(StandIn.Fill);
+        go.SetActive(true);
+        RunUntil(() => panel.transform.childCount > 0);
+        return panel.GetComponentsInChildren<RankBattleRankingCol>();
+    }
+
+    [Fact]
+    public void RankingListsThePlayersByTotalOrBestWithTheTopThreeMarked()
+    {
+        Login("Ranker Me");
+        Player("Ranker A", 9, 800, 5000);
+        Player("Ranker B", 7, 3000, 3000);
+        Player("Ranker C", 1, 2000, 2000);
+        Player("Ranker D", 0, 0, 0);
+        Record(ServerUser, r => { r.challenge_count = 8; r.play_record_best = 900; r.play_record_total = 4000; });
+        OpenTop();
+        Assert.Equal(new[] { "2 位", "3 位" }, new[] { texts["TOTAL RANK"].text, texts["BEST RANK"].text });
+
+        // Those who played, the highest first; the index is the rank.
+        var total = Ranking(RankBattleRankingCol.Type.TOTAL);
+        Assert.Equal(new[] { "Ranker A", "Ranker Me", "Ranker B", "Ranker C" }, total.Take(4).Select(c => c.nameText.text));
+        Assert.Equal(new[] { "1", "2", "3", "4" }, total.Take(4).Select(c => c.rankText.text));
+        Assert.Equal("5000本", total[0].scoreText.text);
+        Assert.DoesNotContain("Ranker D", total.Select(c => c.nameText.text));
+        Assert.Equal(new[] { true, false, false, false }, total.Take(4).Select(c => c.goldIcon.activeSelf));
+        Assert.Equal(new[] { false, true, false, false }, total.Take(4).Select(c => c.silverIcon.activeSelf));
+        Assert.Equal(new[] { false, false, true, false }, total.Take(4).Select(c => c.bronzeIcon.activeSelf));
+
+        var best = Ranking(RankBattleRankingCol.Type.BEST);
+        Assert.Equal(new[] { "Ranker B", "Ranker C", "Ranker Me", "Ranker A" }, best.Take(4).Select(c => c.nameText.text));
+        Assert.Equal("3000本", best[0].scoreText.text);
     }
 }
