@@ -347,6 +347,30 @@ public class RankBattleTests : Harness
         Assert.Equal(105, SystemManager.battingBase.GetPitcher().npc_pitcher_id);
     }
 
+    // The banner follows the event that the title's check left: none, not yet playable, a ladder.
+    [Fact]
+    public void BannerOpensNothingWithoutAnEventAndInfoBeforeItStarts()
+    {
+        Login();
+        StandIn.LoadFirstScene("Home");
+        Loaded.Clear();
+        banner.OnClick();
+        StandIn.Frame();
+        Assert.Empty(Loaded);
+
+        Run(GameManager.Instance.CheckEvent());
+        GameManager.Instance.rankBattle.available = 0;
+        banner.OnClick();
+        StandIn.Frame();
+        Assert.Equal(new[] { "EventInfo" }, Loaded);
+
+        GameManager.Instance.rankBattle.available = 1;
+        GameManager.Instance.rankBattle.rank_battle_type = RankBattleData.Type.LADDER;
+        banner.OnClick();
+        StandIn.Frame();
+        Assert.Equal("Top_ladder", Loaded.Last());
+    }
+
     /// <summary>Another player's account with a record of the event.</summary>
     static void Player(string name, int challenges, int best, int total)
     {
