@@ -51,20 +51,36 @@ namespace GameServer
 
         private object SpendUserLife(JsonData p)
         {
+            return SpendStatus(p, "spend_life_point", false);
+        }
+
+        /// <summary>
+        /// Spends stamina or tickets: false when the user has fewer than the points asked for.
+        /// </summary>
+        private object SpendStatus(JsonData p, string key, bool tickets)
+        {
             UserState user = Auth(p);
-            int points = Int(p, "spend_life_point");
+            int points = Int(p, key);
             if (user == null || points < 0)
             {
                 return false;
             }
-            user.status.Refresh();
-            if (user.status.stamina_curr < points)
+            StatusRow status = user.status;
+            status.Refresh();
+            if ((tickets ? status.ticket_curr : status.stamina_curr) < points)
             {
                 return false;
             }
-            user.status.stamina_curr -= points;
-            user.status.Refresh();
-            return user.status;
+            if (tickets)
+            {
+                status.ticket_curr -= points;
+            }
+            else
+            {
+                status.stamina_curr -= points;
+            }
+            status.Refresh();
+            return status;
         }
 
         /// <summary>

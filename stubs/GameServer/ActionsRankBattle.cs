@@ -79,20 +79,7 @@ namespace GameServer
 
         private object SpendTicket(JsonData p)
         {
-            UserState user = Auth(p);
-            int points = Int(p, "spend_ticket_point");
-            if (user == null || points < 0)
-            {
-                return false;
-            }
-            user.status.Refresh();
-            if (user.status.ticket_curr < points)
-            {
-                return false;
-            }
-            user.status.ticket_curr -= points;
-            user.status.Refresh();
-            return user.status;
+            return SpendStatus(p, "spend_ticket_point", true);
         }
 
         /// <summary>
