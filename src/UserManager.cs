@@ -231,7 +231,8 @@ public class UserManager {
 
         if (userStatus.tutorial_state != UserStatusData.TutorialState.COMPLETE &&
             userStatus.tutorial_state != UserStatusData.TutorialState.KAKUSEI &&
-            userStatus.tutorial_state != UserStatusData.TutorialState.SKILL)
+            userStatus.tutorial_state != UserStatusData.TutorialState.SKILL &&
+            userStatus.tutorial_state != UserStatusData.TutorialState.END)
         {
             status = Status.NEW_USER;
         }

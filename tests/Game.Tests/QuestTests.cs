@@ -171,10 +171,17 @@ public class QuestTests : Harness
     [Fact]
     public void QuestLevelsListOnlyUnlockedQuestsAndSwipeSwitchesLevel()
     {
+        // A player at END (after the skill tutorial) is synced again, as Home does, before the list.
         Run(UserManager.Instance.UpdateTutorialState(UserStatusData.TutorialState.END));
+        Run(UserManager.Instance.Sync(true));
         StandIn.LoadFirstScene("Quest");
         RunUntil(() => QuestPanels().Length > 0 && ServerUser.status.tutorial_state == (int)UserStatusData.TutorialState.COMPLETE);
         Assert.Equal(UserStatusData.TutorialState.COMPLETE, UserManager.UserStatus.tutorial_state);
+        // The player past the tutorial goes on to the quest's stages.
+        QuestPanels()[0].OnClick();
+        RunUntil(() => stage != null && stage.contents.transform.childCount > 0, 10);
+        StandIn.LoadFirstScene("Quest");
+        RunUntil(() => QuestPanels().Length > 0);
 
         // Quest 3 (level 1) and quest 2 (level 2) need quest 1: only quest 1 is listed, and level 2 stays hidden.
         Assert.Equal(new[] { "Spring camp" }, QuestPanels().Select(p => p.questName.text));
