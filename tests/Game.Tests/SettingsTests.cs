@@ -258,13 +258,21 @@ public class SettingsTests : Harness
         Assert.Equal("Slugger", ServerUser.user.user_name);
     }
 
-    static ModelChangeController BuildModelChange()
+    // On a new device, the transfer screen with the id and password entered and sent.
+    void Transfer(int id, string password)
     {
-        var controller = Build<ModelChangeController>();
-        controller.completePanel.SetActive(false);
-        controller.errorPanel.SetActive(false);
-        return controller;
+        NewDevice();
+        StandIn.LoadFirstScene("Logo");
+        transfer = Build<ModelChangeController>();
+        transfer.completePanel.SetActive(false);
+        transfer.errorPanel.SetActive(false);
+        transfer.userIdInput.text = id.ToString();
+        transfer.passwordInput.text = password;
+        transfer.OnClick();
+        RunUntil(() => !transfer.formPanel.activeSelf);
     }
+
+    ModelChangeController transfer;
 
     [Fact]
     public void DeviceTransferMovesTheAccountToTheNewDevice()
@@ -277,13 +285,7 @@ public class SettingsTests : Harness
         setPassword.OnClick();
         Assert.Equal("引継ぎ用パスワードを\n設定しました。", CloseMessageBox());
 
-        NewDevice();
-        StandIn.LoadFirstScene("Logo");
-        var transfer = BuildModelChange();
-        transfer.userIdInput.text = id.ToString();
-        transfer.passwordInput.text = "pass12";
-        transfer.OnClick();
-        RunUntil(() => !transfer.formPanel.activeSelf);
+        Transfer(id, "pass12");
         Assert.True(transfer.completePanel.activeSelf);
         Assert.False(transfer.errorPanel.activeSelf);
 
@@ -330,13 +332,7 @@ public class SettingsTests : Harness
         Assert.Equal("引継ぎ用パスワードを\n設定しました。", CloseMessageBox());
 
         // A wrong password is refused: the error panel, and nothing is saved on the new device.
-        NewDevice();
-        StandIn.LoadFirstScene("Logo");
-        var transfer = BuildModelChange();
-        transfer.userIdInput.text = id.ToString();
-        transfer.passwordInput.text = "abcdefghi";
-        transfer.OnClick();
-        RunUntil(() => !transfer.formPanel.activeSelf);
+        Transfer(id, "abcdefghi");
         Assert.True(transfer.errorPanel.activeSelf);
         Assert.False(transfer.completePanel.activeSelf);
         Assert.False(File.Exists(Application.persistentDataPath + AccountFile));
