@@ -32,6 +32,11 @@ public class EventManager
     {
         if (isMaster)
         {
+            // A scene loaded alone closes the additive scenes and panels opened over the last one.
+            while (mode == LoadSceneMode.Single && histories.Count > 0 && (histories.Peek().sceneName == null || histories.Peek().mode == LoadSceneMode.Additive))
+            {
+                histories.Pop();
+            }
             if (histories.Count == 0 && mode == LoadSceneMode.Single)
             {
                 histories.Push(new History { sceneName = Application.loadedLevelName });

@@ -168,7 +168,7 @@ namespace UnityEngine.Purchasing
     /// <summary>The stand-in store: it answers unpaid unless a test marks the next purchase paid.</summary>
     public class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayConfiguration
     {
-        static bool nextPaid;
+        internal static bool nextPaid;
         internal IStoreListener listener;
         readonly ProductCollection collection = new ProductCollection();
 

@@ -56,6 +56,7 @@ namespace UnityEngine
             QuitRequested = false;
             Errors.Clear();
             OpenedUrls.Clear();
+            UnityEngine.Purchasing.StandInStore.nextPaid = false;
         }
 
         /// <summary>Loads the first scene at once, as the player does at launch.</summary>
@@ -541,7 +542,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    ready = coroutine.resumeTime < frame;
+                    // The end of frame comes in the frame it was asked in; a null waits for the next.
+                    ready = endOfFrame ? coroutine.resumeTime <= frame : coroutine.resumeTime < frame;
                 }
                 if (ready)
                 {

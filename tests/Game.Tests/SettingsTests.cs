@@ -74,7 +74,9 @@ public class SettingsTests : Harness
         Assert.True(shop == null);
         Assert.True(open != null);
 
-        // Scenes: Option, then Home by the Home button; Back retraces Option, then Home.
+        // Scenes (the shop left open): Option, then Home by the Home button; Back retraces Option, then Home.
+        toShop.OnClick();
+        StandIn.Frame();
         Loaded.Clear();
         toOption.OnClick();
         StandIn.Frame();
