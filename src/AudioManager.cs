@@ -69,17 +69,18 @@ public class AudioManager : MonoBehaviour
         }
         bgmSource.clip = clip;
         bgmSource.Play();
-        StartCoroutine(FadeIn(PlayerPrefs.GetFloat(BGM_VOLUME_KEY, 1.0f), fadeTime));
+        StartCoroutine(FadeIn(fadeTime));
     }
 
-    private IEnumerator FadeIn(float volume, float fadeTime)
+    // Fades towards the volume set now, so a change during the fade holds.
+    private IEnumerator FadeIn(float fadeTime)
     {
         for (float time = 0; time < fadeTime; time += Time.deltaTime)
         {
-            bgmSource.volume = volume * time / fadeTime;
+            bgmSource.volume = PlayerPrefs.GetFloat(BGM_VOLUME_KEY, 1.0f) * time / fadeTime;
             yield return null;
         }
-        bgmSource.volume = volume;
+        bgmSource.volume = PlayerPrefs.GetFloat(BGM_VOLUME_KEY, 1.0f);
     }
 
     public void SetVolumeBGM(float volume)

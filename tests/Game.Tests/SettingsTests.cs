@@ -205,9 +205,12 @@ public class SettingsTests : Harness
         StandIn.Frame();
         Assert.Equal(new[] { 1f, 0.5f }, Shades(bgm));
 
+        // The BGM is off even when it was fading in.
+        AudioManager.Instance.PlayBGM("menu_BGM_20150525", 3f);
         bgm.Off();
         se.Off();
         se.On();
+        StandIn.Run(3.1f);
         Assert.Equal(new[] { 0.5f, 1f }, Shades(bgm));
         Assert.Equal(new[] { 1f, 0.5f }, Shades(se));
         Assert.Equal(new[] { 0f, 0.8f }, Volumes());
