@@ -16,7 +16,6 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public enum PurchaseFailureReason

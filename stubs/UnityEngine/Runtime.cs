@@ -17,10 +17,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
         Ended,
-        Canceled,
     }
 
     public struct Touch
@@ -110,7 +107,6 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        English = 10,
         Japanese = 22,
     }
 
