@@ -1,6 +1,6 @@
-// Stand-in for the game engine (Unity): textures, sprites, materials, renderers, animators and
-// asset bundles. Nothing is drawn: these hold their values, and animators record what they are
-// told to play.
+// Stand-in for the game engine (Unity): textures, sprites, materials, renderers, animators, asset
+// bundles and audio. Nothing is drawn or heard: these hold their values, and animators and audio
+// sources record what they are told to play.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -206,10 +206,7 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
         public Object asset { get { return null; } }
     }
-}
 
-namespace UnityEngine
-{
     public sealed class AudioClip : Object
     {
     }

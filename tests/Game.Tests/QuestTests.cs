@@ -392,5 +392,4 @@ public class QuestTests : Harness
         RunUntil(() => SceneLoaded("Batting"));
         Assert.Equal(3f, typeof(BattingQuest).GetField("useStrategyBoard", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SystemManager.battingBase));
     }
-
 }
