@@ -134,11 +134,7 @@ public class AfterGameTests : Harness
 
     static void SetMegaphones(int megaphones)
     {
-        lock (Server.State)
-        {
-            ServerUser.status.megaphone = megaphones;
-        }
-        Run(UserManager.Instance.SyncUserStatus());
+        SetStatus(s => s.megaphone = megaphones);
     }
 
     static void Answer(bool yes)
@@ -153,11 +149,6 @@ public class AfterGameTests : Harness
             OpenMessageBox().ClickNoButton();
         }
         RunUntil(() => OpenMessageBox() == null);
-    }
-
-    static int Requests(string action)
-    {
-        return Server.Requests.Count(r => r.StartsWith(action + " "));
     }
 
     static int[] Presents()
@@ -230,13 +221,13 @@ public class AfterGameTests : Harness
     {
         Login();
         // Wataru Wada (technique 95, his rank's cap 100) joined earlier and has 13 experience.
-        lock (Server.State)
+        OnServer(u =>
         {
             string now = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-            ServerUser.team_members.Add(new GameServer.MemberRow { user_id = UserManager.User.user_id, player_id = 20,
+            u.team_members.Add(new GameServer.MemberRow { user_id = u.user.user_id, player_id = 20,
                 rank = 1, technique = 95, power = 95, run = 85, cond = 50, exp = 13, status = 1,
                 created = now, modified = now, dt_update = now });
-        }
+        }, false);
         ClearStage(1, 1, false, 20);
         Load("Levelup");
         RunUntil(() => levelup.pointText.text == "6");
@@ -251,10 +242,10 @@ public class AfterGameTests : Harness
         Assert.Equal("100", levelup.techniqueText.text);
         Assert.Equal("1", levelup.pointText.text);
 
-        int saves = Requests("Levelup");
+        int saves = Calls("Levelup");
         levelup.OnNextButton();
         Assert.True(levelup.transform.Find("AlertPanel").gameObject.activeSelf);
-        Assert.Equal(saves, Requests("Levelup"));
+        Assert.Equal(saves, Calls("Levelup"));
 
         levelup.OnRunButton(1);
         levelup.OnRunButton(1);
@@ -272,11 +263,11 @@ public class AfterGameTests : Harness
     {
         Login();
         // Akira Aoki is at his rank's top level (5) with the twelve points of his levels spent.
-        lock (Server.State)
+        OnServer(u =>
         {
-            ServerUser.Member(1).exp = 70;
-            ServerUser.Member(1).technique += 12;
-        }
+            u.Member(1).exp = 70;
+            u.Member(1).technique += 12;
+        }, false);
         ClearStage(1, 1, true, 1);
         Load("GameClear");
         RunUntil(() => TextOf(gameClear.playerViews[0]) == "Akira Aoki +0");
@@ -310,7 +301,7 @@ public class AfterGameTests : Harness
         SetMegaphones(99);
         Load("Scout");
         RunUntil(() => TextOf(scout.scoutListPanel[3]) == "Yuki Ueda");
-        int scouts = Requests("Scout");
+        int scouts = Calls("Scout");
         scout.OnSasurai();
         RunUntil(() => SceneLoaded("Shop"));
         Assert.Null(OpenMessageBox());
@@ -327,7 +318,7 @@ public class AfterGameTests : Harness
         Loaded.Clear();
         scout.OnNegotiator();
         RunUntil(() => SceneLoaded("Shop"));
-        Assert.Equal(scouts + 1, Requests("Scout"));
+        Assert.Equal(scouts + 1, Calls("Scout"));
         SetMegaphones(100);
         scout.OnNegotiator();
         Answer(true);
@@ -405,7 +396,7 @@ public class AfterGameTests : Harness
         RunUntil(() => TextOf(chest.presentGroup1[2]) == "Strategy board (1.5h) x1");
         Assert.Equal(new[] { 1, 2, 3 }, Presents());
         Assert.False(chest.presentGroup1[0].transform.Find("SecretImage").gameObject.activeSelf);
-        int claims = Requests("GetQuestPresent");
+        int claims = Calls("GetQuestPresent");
 
         chest.OpenGroup(2);
         StandIn.Run(1);
@@ -419,7 +410,7 @@ public class AfterGameTests : Harness
         chest.OpenGroup(1);
         Answer(false);
         Assert.True(chest.getItemButton1.interactable);
-        Assert.Equal(claims, Requests("GetQuestPresent"));
+        Assert.Equal(claims, Calls("GetQuestPresent"));
 
         chest.OpenGroup(1);
         Answer(true);

@@ -235,15 +235,6 @@ public class BattingTests : Harness
         }
     }
 
-    static void SetStatus(Action<GameServer.StatusRow> change)
-    {
-        lock (Server.State)
-        {
-            change(ServerUser.status);
-        }
-        Run(UserManager.Instance.SyncUserStatus());
-    }
-
     [Fact]
     public void GameOverResumesRetriesOrExits()
     {

@@ -26,24 +26,9 @@ public class EconomyTests : Harness
         return GameObject.Find(name) != null;
     }
 
-    static int Calls(string action)
-    {
-        return Server.Requests.Count(r => r.StartsWith(action + " "));
-    }
-
     static string At(int secondsFromNow)
     {
         return DateTime.Now.AddSeconds(secondsFromNow).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-    }
-
-    /// <summary>Changes the player's state on the server, then syncs as the home screen does.</summary>
-    static void OnServer(Action<UserState> change)
-    {
-        lock (Server.State)
-        {
-            change(ServerUser);
-        }
-        Run(UserManager.Instance.Sync());
     }
 
     /// <summary>Waits for the message box with this text, then answers it.</summary>

@@ -163,6 +163,30 @@ public abstract class Harness : IDisposable
     {
         get { return Server.State.FindUser(UserManager.User.user_id); }
     }
+
+    /// <summary>Changes the player's data on the server, then syncs it as the home screen does.</summary>
+    public static void OnServer(Action<GameServer.UserState> change, bool sync = true)
+    {
+        lock (Server.State)
+        {
+            change(ServerUser);
+        }
+        if (sync)
+        {
+            Run(UserManager.Instance.Sync(true));
+        }
+    }
+
+    /// <summary>The calls of the action that the server has answered (since the given count).</summary>
+    public static int Calls(string action, int since = 0)
+    {
+        return Server.Requests.Skip(since).Count(r => r.StartsWith(action + " "));
+    }
+
+    public static void SetStatus(Action<GameServer.StatusRow> change)
+    {
+        OnServer(u => change(u.status));
+    }
 }
 
 static class TransformExtensions

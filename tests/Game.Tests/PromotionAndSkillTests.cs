@@ -80,15 +80,6 @@ public class PromotionAndSkillTests : Harness
         return Child<ItemView>(itemList, name).gameObject;
     }
 
-    // Changes the user's state on the server; reads need no lock once a request has ended.
-    static void OnServer(System.Action<GameServer.UserState> work)
-    {
-        lock (Server.State)
-        {
-            work(ServerUser);
-        }
-    }
-
     static void SetMember(int playerId, int rank, int exp)
     {
         OnServer(u =>
@@ -97,22 +88,16 @@ public class PromotionAndSkillTests : Harness
             member.rank = rank;
             member.exp = exp;
         });
-        Run(TeamMemberManager.Instance.Sync());
     }
 
     static void SetItem(int itemId, int amount, bool sync = true)
     {
-        OnServer(u => u.Item(itemId).amount = amount);
-        if (sync)
-        {
-            Run(UserItemManager.Instance.Sync());
-        }
+        OnServer(u => u.Item(itemId).amount = amount, sync);
     }
 
     static void SetSkill(int playerId, int skillId, int level)
     {
         OnServer(u => u.member_skills.Add(new GameServer.MemberSkillRow { user_id = UserManager.User.user_id, player_id = playerId, skill_id = skillId, skill_level = level }));
-        Run(MemberSkillManager.Instance.Sync());
     }
 
     static int SkillLevel()

@@ -118,15 +118,6 @@ public class QuestTests : Harness
         StandIn.Run(0.5f);
     }
 
-    void SetServer(System.Action<GameServer.UserState> change)
-    {
-        lock (Server.State)
-        {
-            change(ServerUser);
-        }
-        Run(UserManager.Instance.Sync(true));
-    }
-
     void OpenStage(int questId, int stageNumber)
     {
         Inning.quest = QuestMaster.Instance.Get(questId);
@@ -138,11 +129,6 @@ public class QuestTests : Harness
     Transform Slot(int order, int player)
     {
         return GameObject.Find("MaskPanel").transform.Find("PanelOrder" + order + "/PanelPlayer" + player);
-    }
-
-    bool Requested(string action, int since)
-    {
-        return Server.Requests.Skip(since).Any(r => r.StartsWith(action + " "));
     }
 
     [Fact]
@@ -191,7 +177,7 @@ public class QuestTests : Harness
         Assert.Equal("クエストレベル 1", quest.questLevel.text);
         Assert.Single(QuestPanels());
 
-        SetServer(u => u.user_quests.Add(new GameServer.QuestRow { quest_id = 1, cleared = true, user_id = u.user.user_id }));
+        OnServer(u => u.user_quests.Add(new GameServer.QuestRow { quest_id = 1, cleared = true, user_id = u.user.user_id }));
         StandIn.LoadFirstScene("Quest");
         RunUntil(() => QuestPanels().Length == 2);
         Assert.Equal(new[] { "9/9", "0/9" }, QuestPanels().Select(p => p.clearText.text));
@@ -213,7 +199,7 @@ public class QuestTests : Harness
     [Fact]
     public void StagesShowUpToProgressAndOnlyTheCurrentOneIsClickable()
     {
-        SetServer(u => u.user_quests.Add(new GameServer.QuestRow { quest_id = 1, progress = 2, user_id = u.user.user_id }));
+        OnServer(u => u.user_quests.Add(new GameServer.QuestRow { quest_id = 1, progress = 2, user_id = u.user.user_id }));
         Stage.quest = QuestMaster.Instance.Get(1);
         StandIn.LoadFirstScene("Stage");
         RunUntil(() => stage.contents.transform.childCount > 0);
@@ -227,13 +213,13 @@ public class QuestTests : Harness
         Assert.Equal("Inning 3", inning.stageName.text);
 
         // Without stamina for the stage, the stamina box opens and nothing is spent.
-        SetServer(u => u.status.stamina_curr = 3);
+        OnServer(u => u.status.stamina_curr = 3);
         Loaded.Clear();
         int requests = Server.Requests.Count;
         inning.StartGameButton();
         StandIn.Run(0.5f);
         Assert.Equal(new[] { "StaminaMessageBox" }, Loaded);
-        Assert.False(Requested("spendUserLife", requests));
+        Assert.Equal(0, Calls("spendUserLife", requests));
         Assert.Equal(3, ServerUser.status.stamina_curr);
     }
 
@@ -296,7 +282,7 @@ public class QuestTests : Harness
     [Fact]
     public void ConditionIsRecoveredWithADrinkOrMegaphonesAndRefusedWithout()
     {
-        SetServer(u => u.team_members.ForEach(m => m.cond = 20));
+        OnServer(u => u.team_members.ForEach(m => m.cond = 20));
         OpenStage(1, 1);
         var panel = inning.transform.Find("ConditionDetailPanel").GetComponent<ConditionDetailPanel>();
         Assert.Equal("Sprite/Conditions/condition2", Slot(1, 1).Find("Condition").GetComponent<Image>().sprite.name);
@@ -335,9 +321,9 @@ public class QuestTests : Harness
         Assert.Equal(900, ServerUser.status.megaphone);
 
         // The server refuses a drink it no longer holds (used elsewhere): nothing changes and no overlay stays.
-        lock (Server.State) { ServerUser.status.megaphone = 50; }
-        SetServer(u => u.user_items.Add(new GameServer.ItemRow { user_id = u.user.user_id, item_id = 2, amount = 1 }));
-        lock (Server.State) { ServerUser.user_items.RemoveAll(i => i.item_id == 2); }
+        OnServer(u => u.status.megaphone = 50, false);
+        OnServer(u => u.user_items.Add(new GameServer.ItemRow { user_id = u.user.user_id, item_id = 2, amount = 1 }));
+        OnServer(u => u.user_items.RemoveAll(i => i.item_id == 2), false);
         Slot(1, 3).Find("PlayerConditionButton").GetComponent<PlayerConditionButton>().CallFunc();
         Loaded.Clear();
         panel.YesButton();
@@ -358,7 +344,7 @@ public class QuestTests : Harness
     [Fact]
     public void StrategyBoardsSetTheirRates()
     {
-        SetServer(u =>
+        OnServer(u =>
         {
             u.user_items.Add(new GameServer.ItemRow { user_id = u.user.user_id, item_id = 4, amount = 2 });
             u.user_items.Add(new GameServer.ItemRow { user_id = u.user.user_id, item_id = 12, amount = 1 });
@@ -380,7 +366,7 @@ public class QuestTests : Harness
         }
 
         // An item that is no board, or a board the user lacks, leaves the rate.
-        SetServer(u => u.Item(12).amount = 0);
+        OnServer(u => u.Item(12).amount = 0);
         inning.OpenBoardDetailPanel();
         inning.UseStrategyBoard(1);
         inning.UseStrategyBoard(12);

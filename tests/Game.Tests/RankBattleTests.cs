@@ -127,16 +127,6 @@ public class RankBattleTests : Harness
         }
     }
 
-    /// <summary>Sets the user's status on the server and syncs it.</summary>
-    static void Status(Action<GameServer.StatusRow> change)
-    {
-        lock (Server.State)
-        {
-            change(ServerUser.status);
-        }
-        Run(UserManager.Instance.SyncUserStatus());
-    }
-
     /// <summary>The title's event check, then the banner on Home to the event's top screen.</summary>
     void OpenTop()
     {
@@ -221,11 +211,6 @@ public class RankBattleTests : Harness
         Assert.Equal("1 本", texts["TOTAL POINT"].text);
     }
 
-    bool Requested(string action, int since)
-    {
-        return Server.Requests.Skip(since).Any(r => r.StartsWith(action + " "));
-    }
-
     [Fact]
     public void WithoutAnEventPlayerTheWayToOneOrTheOwnedCandidatesAreShown()
     {
@@ -257,7 +242,7 @@ public class RankBattleTests : Harness
         OpenMessageBox().ClickNoButton();
         StandIn.Run(0.2f);
         Assert.Equal(0, ServerUser.rank_records[0].player_id1);
-        Assert.False(Requested("SetRankBattlePlayers", requests) || Requested("spendTicket", requests));
+        Assert.Equal(0, Calls("SetRankBattlePlayers", requests) + Calls("spendTicket", requests));
         Assert.DoesNotContain("Loading", Loaded);
 
         // The way to a player: that quest's stages.
@@ -274,7 +259,7 @@ public class RankBattleTests : Harness
         Login();
         Own(11);
         Record(ServerUser, r => r.player_id1 = 11);
-        Status(s => { s.ticket_curr = 0; s.megaphone = 299; });
+        SetStatus(s => { s.ticket_curr = 0; s.megaphone = 299; });
         OpenTop();
         int requests = Server.Requests.Count;
 
@@ -284,21 +269,21 @@ public class RankBattleTests : Harness
         Assert.StartsWith("チケットが不足しています。", OpenMessageBox().messageText.text);
         OpenMessageBox().ClickNoButton();
         StandIn.Run(0.2f);
-        Assert.False(Requested("RecoverTicket", requests));
+        Assert.Equal(0, Calls("RecoverTicket", requests));
 
         // Refused below 300 megaphones: nothing spent, the loading screen goes, no game.
         start.OnClick();
         RunUntil(() => OpenMessageBox() != null);
         OpenMessageBox().ClickYesButton();
-        RunUntil(() => Requested("RecoverTicket", requests));
+        RunUntil(() => Calls("RecoverTicket", requests) > 0);
         StandIn.Run(0.5f);
         Assert.True(loading == null);
-        Assert.False(Requested("spendTicket", requests));
+        Assert.Equal(0, Calls("spendTicket", requests));
         Assert.Equal(299, ServerUser.status.megaphone);
         Assert.DoesNotContain("Batting", Loaded);
 
         // With 300: the tickets are full again, one is spent on the game.
-        Status(s => s.megaphone = 1000);
+        SetStatus(s => s.megaphone = 1000);
         start.OnClick();
         RunUntil(() => OpenMessageBox() != null);
         OpenMessageBox().ClickYesButton();

@@ -330,7 +330,7 @@ public class SettingsTests : Harness
             setPassword.OnClick();
             Assert.Equal(c.Item3, CloseMessageBox());
         }
-        Assert.DoesNotContain(Server.Requests.Skip(requests), r => r.StartsWith("SetModelChangePassword"));
+        Assert.Equal(0, Calls("SetModelChangePassword", requests));
 
         setPassword.passwordInput.text = setPassword.confirmPasswordInput.text = "abcdefghij";
         setPassword.OnClick();

@@ -286,13 +286,11 @@ public class MemberListTests : Harness
     [Fact]
     public void MemberDetailListsSkillsAndLeadsToSkillsAndPromotion()
     {
-        lock (Server.State)
+        OnServer(u =>
         {
-            ServerUser.member_skills.Add(new GameServer.MemberSkillRow { user_id = UserManager.User.user_id, player_id = 1, skill_id = 1, skill_level = 2 });
-            ServerUser.team_members.Find(m => m.player_id == 2).rank = 5;
-        }
-        Run(MemberSkillManager.Instance.Sync());
-        Run(TeamMemberManager.Instance.Sync());
+            u.member_skills.Add(new GameServer.MemberSkillRow { user_id = u.user.user_id, player_id = 1, skill_id = 1, skill_level = 2 });
+            u.team_members.Find(m => m.player_id == 2).rank = 5;
+        });
 
         // A member at the top rank cannot be promoted.
         MemberDetail.playerId = 2;

@@ -127,11 +127,8 @@ public class TutorialTests : Harness
         // server refuses the team; the loading screen goes and the OK button takes a retry.
         Run(UserManager.Instance.Entry("Rookie"));
         var key = UserManager.User.access_key;
-        var entries = Server.Requests.Count(r => r.StartsWith("entryUser "));
-        lock (Server.State)
-        {
-            ServerUser.user.access_key = "changed";
-        }
+        var entries = Calls("entryUser");
+        OnServer(u => u.user.access_key = "changed", false);
         Register("Rookie");
         Assert.True(OkButton.interactable);
         Assert.True(SceneLoaded("Loading") && !loadingScreen);
@@ -139,14 +136,11 @@ public class TutorialTests : Harness
         Assert.Empty(ServerUser.team_members);
 
         // Once the key is known again, a second tap gets the team for the same account.
-        lock (Server.State)
-        {
-            ServerUser.user.access_key = key;
-        }
+        OnServer(u => u.user.access_key = key, false);
         Register("Rookie");
         Assert.Equal(Vector2.zero, Plate(1));
         Assert.Equal(8, ServerUser.team_members.Count);
-        Assert.Equal(entries, Server.Requests.Count(r => r.StartsWith("entryUser ")));
+        Assert.Equal(entries, Calls("entryUser"));
         var user = "\"user_id\":" + UserManager.User.user_id + ",";
         Assert.Equal(2, Server.Requests.Count(r => r.StartsWith("createInitialMember ") && r.Contains(user)));
     }
@@ -170,10 +164,7 @@ public class TutorialTests : Harness
         Assert.IsType<BattingTutorial>(SystemManager.battingBase);
 
         // With the tutorial finished, the tutorial scene sends the player home.
-        lock (Server.State)
-        {
-            ServerUser.status.tutorial_state = 0;
-        }
+        OnServer(u => u.status.tutorial_state = 0, false);
         Relaunch();
         Loaded.Clear();
         OpenTutorial();
