@@ -45,22 +45,6 @@ public class EconomyTests : Harness
         return GameObject.Find(prefab + "(Clone)").GetComponent<T>();
     }
 
-    // A prefab the scene refers to: an asset, in no scene.
-    static GameObject Prefab(string name, Action<GameObject> fill)
-    {
-        StandIn.BuildingAssets = true;
-        try
-        {
-            var go = new GameObject(name);
-            fill(go);
-            return go;
-        }
-        finally
-        {
-            StandIn.BuildingAssets = false;
-        }
-    }
-
     static void AssertLabels(GameObject contents, params string[] expected)
     {
         var labels = contents.GetComponentsInChildren<Text>().Select(t => t.text);

@@ -115,6 +115,27 @@ public abstract class Harness : IDisposable
         return transform.GetComponent<T>() ?? transform.gameObject.AddComponent<T>();
     }
 
+    /// <summary>A prefab the scene refers to: an asset, in no scene.</summary>
+    public static GameObject Prefab(string name, Action<GameObject> fill)
+    {
+        StandIn.BuildingAssets = true;
+        try
+        {
+            var go = new GameObject(name);
+            fill(go);
+            return go;
+        }
+        finally
+        {
+            StandIn.BuildingAssets = false;
+        }
+    }
+
+    public static GameObject Prefab<T>(Action<T> setup) where T : Component
+    {
+        return Prefab(typeof(T).Name, go => setup(go.AddComponent<T>()));
+    }
+
     public static void RunUntil(Func<bool> condition, float seconds = 120)
     {
         Assert.True(StandIn.RunUntil(condition, seconds), "timed out; errors: " + string.Join("\n", StandIn.Errors));

@@ -57,7 +57,7 @@ public class PromotionAndSkillTests : Harness
             skills.skillDetailPanel.AddComponent<SkillView>();
             Child<Text>(skills.skillDetailPanel.transform, "Detail").text = "{DETAIL}";
             skills.skillDetailPanel.SetActive(false);
-            skills.prefab = Prefabs.Make<SkillPanel>(panel =>
+            skills.prefab = Prefab<SkillPanel>(panel =>
             {
                 StandIn.Fill(panel);
                 Child<Text>(panel, "Name").text = "{NAME} Lv.{LEVEL}";

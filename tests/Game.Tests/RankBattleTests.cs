@@ -73,7 +73,7 @@ public class RankBattleTests : Harness
 
         start = Build<RankBattleStartButton>();
         start.getPlayerPanel.gameObject.SetActive(false);
-        start.selectMemberPanel.selectMemberPrefab = Prefabs.Make<MemberCardButton>(c =>
+        start.selectMemberPanel.selectMemberPrefab = Prefab<MemberCardButton>(c =>
         {
             c.gameObject.AddComponent<Button>();
             Child<Text>(c, "Name").text = "{NAME}";
@@ -375,7 +375,7 @@ public class RankBattleTests : Harness
         go.SetActive(false);
         var panel = go.AddComponent<RankBattleRankingPanel>();
         panel.type = type;
-        panel.colPrefab = Prefabs.Make<RankBattleRankingCol>(StandIn.Fill);
+        panel.colPrefab = Prefab<RankBattleRankingCol>(StandIn.Fill);
         go.SetActive(true);
         RunUntil(() => panel.transform.childCount > 0);
         return panel.GetComponentsInChildren<RankBattleRankingCol>();

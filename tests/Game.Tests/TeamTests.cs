@@ -30,7 +30,7 @@ public class TeamTests : Harness
         OnScene("EditTeamSelect", () =>
         {
             select = Build<EditTeamSelect>();
-            select.memberCardPrefab = Prefabs.Make<MemberCardButton>(c => Child<Text>(c, "Name").text = "{NAME}");
+            select.memberCardPrefab = Prefab<MemberCardButton>(c => Child<Text>(c, "Name").text = "{NAME}");
             select.changePlayerConfirmPanel.SetActive(false);
             // Fill gives every PlayerView field the scene's first one, the selected card.
             select.fromPlayerView = Named<PlayerView>(select.changePlayerConfirmPanel.transform, "From");
@@ -165,7 +165,7 @@ public class MemberListTests : Harness
         OnScene("MemberDetail", () =>
         {
             detail = Build<MemberDetail>();
-            detail.skillPrefab = Prefabs.Make<SkillButton>(b => Child<Text>(b, "Name").text = "{NAME} Lv.{LEVEL}");
+            detail.skillPrefab = Prefab<SkillButton>(b => Child<Text>(b, "Name").text = "{NAME} Lv.{LEVEL}");
             Child<Text>(detail.skillDetailPanel, "Name").text = "{DETAIL}";
             detail.skillDetailPanel.gameObject.SetActive(false);
             detail.kakuseImage.gameObject.AddComponent<Button>();
@@ -178,7 +178,7 @@ public class MemberListTests : Harness
         this.list = list;
         var fields = list.GetType();
         contents = (GameObject)fields.GetField("contents").GetValue(list);
-        fields.GetField("prefab").SetValue(list, Prefabs.Make<TeamMemberButton>(b =>
+        fields.GetField("prefab").SetValue(list, Prefab<TeamMemberButton>(b =>
         {
             Child<PlayerImage>(b, "RawImage");
             Child<Text>(b, "Panel/ParamText");
@@ -318,24 +318,5 @@ public class MemberListTests : Harness
         detail.OnClick();
         RunUntil(() => Loaded.Contains("KakuseiPreparation"));
         Assert.Equal(1, KakuseiPreparation.playerId);
-    }
-}
-
-/// <summary>Prefabs that the scenes' scripts instantiate.</summary>
-static class Prefabs
-{
-    public static GameObject Make<T>(Action<T> setup) where T : Component
-    {
-        StandIn.BuildingAssets = true;
-        try
-        {
-            var component = new GameObject(typeof(T).Name).AddComponent<T>();
-            setup(component);
-            return component.gameObject;
-        }
-        finally
-        {
-            StandIn.BuildingAssets = false;
-        }
     }
 }
