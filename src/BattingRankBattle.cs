@@ -306,6 +306,7 @@ public class BattingRankBattle : BattingBase
         
         // WebAPIよりオブジェクトを取得
         BattingResultData clearStageData = webApi.GetObject<BattingResultData>();
+        yield return UserManager.Instance.Sync(false);
 
         // チーム全体の結果も取得する
         JsonData param = new JsonData();

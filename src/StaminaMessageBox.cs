@@ -41,7 +41,7 @@ public class StaminaMessageBox : MonoBehaviour {
 		// Megaphone recovery costs 100; with fewer the Shop opens instead of a request.
 		if (type == "megaphone") {
 			if (UserManager.UserStatus.megaphone < 100) {
-				SceneManager.LoadScene("Shop", LoadSceneMode.Additive);
+				EventManager.Instance.NextScene("Shop", LoadSceneMode.Additive, true);
 				yield break;
 			}
 

@@ -215,13 +215,19 @@ public class EconomyTests : Harness
         Assert.Equal(50, UserManager.UserStatus.stamina_curr);
         Assert.Equal(900, UserManager.UserStatus.megaphone);
 
-        // Below 100 megaphones the shop opens instead.
+        // Below 100 megaphones the shop opens instead; its Back closes it over Home.
+        BackButton shopBack = null;
+        OnScene("Shop", () => shopBack = Build<BackButton>());
         OnServer(u => { u.status.stamina_curr = 10; u.status.megaphone = 99; });
         box.RecoverStamina("megaphone");
         StandIn.Frame();
         Assert.Contains("Shop", Loaded);
         Assert.Equal(calls + 1, Calls("RecoverStamina"));
         Assert.Equal(10, ServerUser.status.stamina_curr);
+        shopBack.OnClick();
+        StandIn.Frame();
+        Assert.True(shopBack == null);
+        Assert.Equal("Home", Application.loadedLevelName);
     }
 
     // ---- tickets ----

@@ -18,6 +18,7 @@ public class RankBattleTests : Harness
     readonly Dictionary<string, Text> texts = new Dictionary<string, Text>();
     RankBattleResult result;
     GameClear clear;
+    Levelup levelup;
     Stage stage;
     Image loading;
 
@@ -39,6 +40,7 @@ public class RankBattleTests : Harness
                 return view;
             }).ToArray();
         });
+        OnScene("Levelup", () => levelup = Build<Levelup>());
         OnScene("Stage", () => stage = Build<Stage>());
         OnScene("Loading", () => loading = Build<Image>("Loading"));
     }
@@ -204,8 +206,15 @@ public class RankBattleTests : Harness
         Assert.Equal(SocialConnector.ServiceType.twitter, SocialConnector.LastService);
         Assert.Contains("イベントで1 ", SocialConnector.LastText);
 
-        Loaded.Clear();
+        // Ide reached level 2 in this game: his three points are spent before the event's top screen.
         clear.OnNextButton();
+        RunUntil(() => levelup != null && levelup.pointText.text == "3");
+        for (int i = 0; i < 3; i++)
+        {
+            levelup.OnPowerButton(1);
+        }
+        Loaded.Clear();
+        levelup.OnNextButton();
         RunUntil(() => SceneLoaded("Top_ranking"));
         StandIn.Run(0.2f);
         Assert.Equal("1 本", texts["TOTAL POINT"].text);
@@ -316,10 +325,7 @@ public class RankBattleTests : Harness
         // The run adds to the total and keeps the best: 10 is the next band's pitcher, 103.
         Assert.Equal(new[] { "1", "5", "10" }, new[] { result.nowText.text, result.bestText.text, result.totalText.text });
         Assert.Equal(4, ServerUser.rank_records[0].challenge_count);
-        Loaded.Clear();
-        clear.OnNextButton();
-        RunUntil(() => SceneLoaded("Top_ranking"));
-        StandIn.Run(0.2f);
+        OpenTop();
         Assert.Equal("Hide Hori", texts["NPC_PITCHER_NAME"].text);
         Assert.Equal(new[] { "10 本", "5 本" }, new[] { texts["TOTAL POINT"].text, texts["BEST POINT"].text });
 
