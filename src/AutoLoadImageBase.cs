@@ -23,9 +23,8 @@ public class AutoLoadImageBase : MonoBehaviour {
 	
 	private void OnEnable() {
 		if ( this.autoReload ) {
-			// Run on GameManager, so this loop continues after this object is disabled and is
-			// never stopped here.
-			GameManager.Instance.StartCoroutine( this.AutoReload() );
+			// Coroutines stop when the object is disabled, so re-enabling restarts the loop.
+			StartCoroutine( this.AutoReload() );
 		}		
 	}
 	

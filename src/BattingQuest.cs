@@ -312,7 +312,7 @@ public class BattingQuest : BattingBase {
 			param ["player_ids"] += "," + this.batters [i].player_id;
 		}
 		yield return systemManager.StartCoroutine(webApi.RequestApi("StageClearConditions", param, false));
-		int[] get_exps = new int[clearStageData.get_exps.Length];
+		int[] get_exps = new int[this.batters.Length];
 		for (int i=0; i<this.batters.Length; i++) {
 			for (int j = 0; j < clearStageData.team_members.Length; j++) {
 				if (this.batters[i].player_id == clearStageData.team_members[j].player_id) {

@@ -255,7 +255,7 @@ public class BattingRankBattle : BattingBase
         // Restores the full ball allowance and the outs, then unloads GameOver before the next
         // pitch.
         this.ballCount = rankBattle.ball_limit == 0 ? -1 : rankBattle.ball_limit;
-        systemManager.outCount = 3 - rankBattle.out_limit;
+        systemManager.outCount = rankBattle.out_limit == 0 ? 0 : 3 - rankBattle.out_limit;
         systemManager.InitPlayCondition();
         systemManager.GetRunnerSituation();
         SceneManager.UnloadScene("GameOver");
@@ -320,9 +320,9 @@ public class BattingRankBattle : BattingBase
         }
         yield return systemManager.StartCoroutine(webApi.RequestApi("StageClearConditions", param));
 
-        // get_exps is sized from the server list but filled by batter position. Batters the server
-        // does not return keep 0 exp and their old data.
-        int[] get_exps = new int[clearStageData.get_exps.Length];
+        // get_exps is filled by batter position. Batters the server does not return keep 0 exp and
+        // their old data.
+        int[] get_exps = new int[this.batters.Length];
         for( int i = 0 ; i < this.batters.Length ; i ++ )
         {
             for (int j = 0; j < clearStageData.team_members.Length; j++)

@@ -224,22 +224,23 @@ public class BattingResultManager : MonoBehaviour
                 }
                 verticalResultText.text = "パーフェクト";
             }
-            else if (Mathf.Abs(ballPos.y - meetPos.y) <= JUST_MEET_RANGE && !isPerfectMeet)
+            else if (Mathf.Abs(ballPos.y - meetPos.y) <= JUST_MEET_RANGE)
             {//JUST_MEET_RANGEは0.03
-                isPerfectMeet = false;
-                isJustMeet = true;
-                isMeet = false;
+                // A horizontal perfect drops to just; a horizontal just or meet stays.
+                if (!isMeet)
+                {
+                    isPerfectMeet = false;
+                    isJustMeet = true;
+                    isMeet = false;
+                }
                 verticalResultText.text = "ジャスト";
             }
             else
             {
-                // Keeps a horizontal just; a horizontal perfect is cleared down to meet here.
-                if (!isJustMeet)
-                {
-                    isPerfectMeet = false;
-                    isJustMeet = false;
-                    isMeet = true;
-                }
+                // Any horizontal grade drops to meet here.
+                isPerfectMeet = false;
+                isJustMeet = false;
+                isMeet = true;
                 verticalResultText.text = "ミート";
             }
         }
@@ -1100,9 +1101,7 @@ public class BattingResultManager : MonoBehaviour
                 }
                 break;
             case 2://フライ
-                // A sacrifice fly is not in this list, so it keeps ratio 1.0 and logs invalid,
-                // though the speed is still set.
-                if (battingResult == Status.FOUL || battingResult == Status.OUT || battingResult == Status.INFIELD_HIT)
+                if (battingResult == Status.FOUL || battingResult == Status.OUT || battingResult == Status.INFIELD_HIT || battingResult == Status.SPACRIFICE_FLY)
                 {//フライがヒットはありえないけど一応
                     // Fly outs of 60 or more use 1.2; shorter ones use 1.6, so short flies go
                     // higher relative to their length.

@@ -39,17 +39,21 @@ public class BonusMissionDetailPanel : MonoBehaviour {
 		}
 
 
-		// Reads bonusCleared, bonusMissions and reward_item at each index of bonusMissionList, so
-		// each must be at least that long.
+		// Reads bonusCleared at each index of bonusMissionList; a slot past the stage's missions or
+		// rewards sets no mission name or reward item.
 		for(int bmIdx = 0; bmIdx < bonusMissionList.Length; bmIdx++){
 
 			bool clear = bonusCleared[bmIdx];
 			GameObject bonusMissionObj = bonusMissionList[bmIdx];
 
-			bonusMissionObj.transform.Find("TextDetail").GetComponent<Text>().text = bonusMissions[bmIdx].mission_name;
+			if(bmIdx < bonusMissions.Length){
+				bonusMissionObj.transform.Find("TextDetail").GetComponent<Text>().text = bonusMissions[bmIdx].mission_name;
+			}
 			bonusMissionObj.transform.Find("Image").GetComponent<Image>().enabled = clear;
 
-			LoadItemImage(reward_item[bmIdx], bmIdx);
+			if(bmIdx < reward_item.Length){
+				LoadItemImage(reward_item[bmIdx], bmIdx);
+			}
 
 			// クリア済みかチェック
 			if(!clear){
@@ -65,6 +69,8 @@ public class BonusMissionDetailPanel : MonoBehaviour {
 
 			PresentData present = DataTableBase<PresentMaster, PresentData>.Instance.Get(present_id);
 			if (present.present_type == PresentData.Type.ITEM) {
+				clearItems[3].gameObject.SetActive(true);
+				clearBonusText.gameObject.SetActive(false);
 				LoadItemImage((int)Inning.stage.bonus_item , 3);
 			} else if (present.present_type == PresentData.Type.PLAYER) {
 				// プレイヤー

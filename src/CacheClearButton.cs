@@ -11,6 +11,10 @@ public class CacheClearButton : ButtonBase
 		string[] re = new string[]{"master", "image", "header"};
 		foreach(string v in re){
 			string pachPath = Application.temporaryCachePath + "/" + v;
+			// A folder already cleared (or never made) has nothing to delete.
+			if(!Directory.Exists(pachPath)){
+				continue;
+			}
 			string[] files = Directory.GetFiles(pachPath);
 			foreach(string fileName in files){
 				// Attributes are reset so read-only files can still be deleted.

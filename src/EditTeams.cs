@@ -96,8 +96,8 @@ public class EditTeams : MonoBehaviour
     /// </summary>
     public void ChangeTeamNumber(int teamNumber)
     {
-        // The slide animation is skipped only when selectedTeamNumber is -1.
-        if (EditTeams.selectedTeamNumber != -1)
+        // The slide animation is skipped when selectedTeamNumber is -1 or the team is already shown.
+        if (EditTeams.selectedTeamNumber != -1 && EditTeams.selectedTeamNumber != teamNumber)
         {
             if (teamNumber == 0)
             {

@@ -56,8 +56,8 @@ public class ExpBarCtrl : MonoBehaviour
 
 	void levelUp(Slider player, int upExp, float nowExp)
 	{
-			// Once the experience reaches the cap, the slider is left at its last value.
-			if(nowExp >= upExp){
+			// Past the cap, the slider is left at the cap.
+			if(nowExp > upExp){
 				return;
 			}else if(nowExp > 100){
         // This assigns only the local copy, so the caller's value and the slider stay unchanged.

@@ -49,6 +49,7 @@ public class GetQuestPresent : MonoBehaviour {
 		yield return WebAPI.Instance.RequestApi("EnumQuestPresent", param, false);
 		JsonData data = WebAPI.Instance.GetObject();
 		if (data == null) {
+			SceneManager.UnloadScene("Loading");
 			yield break;
 		}
 

@@ -79,8 +79,8 @@ public class HeaderPanelController : MonoBehaviour {
 		yield return WebAPI.Instance.RequestApi( "RecoverStamina", param );
 		string result = WebAPI.Instance.GetResult();
 
-		// On a "false" result the coroutine ends while the Loading scene stays loaded.
 		if ( result == "false" ) {
+			SceneManager.UnloadScene( "Loading" );
 			yield break;
 		}
 		yield return DataTableBase< UserItemManager, UserItemData >.Instance.Sync();

@@ -60,14 +60,12 @@ public class Quest : MonoBehaviour
         }
         if (isContain && level != newLevel)
         {
-            level = newLevel;
             StartCoroutine(Initialize(newLevel));
         }
     }
 
     private IEnumerator Initialize(int level)
     {
-        this.level = level;
         if (!MasterManager.Instance.IsSyncComplete())
         {
             yield return StartCoroutine(MasterManager.Instance.WaitSyncComplete());
@@ -77,12 +75,13 @@ public class Quest : MonoBehaviour
             .Where((v) => v.level == level)
             .Where((v) => DataTableBase<UserQuestManager, UserQuestData>.Instance.IsClearedQuest(v.GetPrequestIds()))
             .ToArray();
-        // Returns before clearing, so an empty result keeps the previous panels and title on
-        // screen.
+        // Returns before clearing, so an empty result keeps the previous level, panels and title
+        // on screen.
         if (quests.Length <= 0)
         {
             yield break;
         }
+        this.level = level;
         foreach (Transform n in contents.transform)
         {
             Destroy(n.gameObject);

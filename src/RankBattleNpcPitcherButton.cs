@@ -19,6 +19,11 @@ public class RankBattleNpcPitcherButton : ButtonBase
             }
             // The NPC pitcher shown depends on the battle id and the player's total plays.
             NpcPitcherData npcPitcherData = RankBattleNPCMaster.Instance.GetNpcPitcher(data.rank_battle_id, playCount);
+            // No band covers the total: there is no opponent to show.
+            if(npcPitcherData == null)
+            {
+                return;
+            }
             pitcherDetailPanel.Initialize(npcPitcherData.npc_pitcher_id, null);
             pitcherDetailPanel.gameObject.SetActive(true);
         }

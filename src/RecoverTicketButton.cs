@@ -57,8 +57,8 @@ public class RecoverTicketButton : ButtonBase {
 		param[ "type" ] = "megaphone";
 		yield return WebAPI.Instance.RequestApi( "RecoverTicket", param );
 		string result = WebAPI.Instance.GetResult();
-		// On a "false" result the coroutine ends while the Loading scene stays loaded.
 		if ( result == "false" ) {
+			SceneManager.UnloadScene( "Loading" );
 			yield break;
 		}
 		yield return DataTableBase< UserItemManager, UserItemData >.Instance.Sync();

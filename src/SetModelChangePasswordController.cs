@@ -38,14 +38,13 @@ public class SetModelChangePasswordController : MonoBehaviour {
 		param[ "user_id" ] = UserManager.User.user_id;
 		param[ "access_key" ] = UserManager.User.access_key;
 		param[ "password" ] = passwordInput.text;
-		// The result of this request is not checked, so the success dialog appears even when the
-		// server rejects it.
 		yield return WebAPI.Instance.RequestApi( "SetModelChangePassword", param );
+		bool isSet = WebAPI.Instance.GetResult() != "false";
 		yield return UserManager.Instance.Sync();
 		SceneManager.UnloadScene( "Loading" );
 
 		MessageBox messageBox2 = GameManager.Instance.CreateMessageBox();
-		messageBox2.Open( "引継ぎ用パスワードを\n設定しました。", MessageBox.Buttons.OK );
+		messageBox2.Open( isSet ? "引継ぎ用パスワードを\n設定しました。" : "引継ぎ用パスワードを\n設定できませんでした。", MessageBox.Buttons.OK );
 		yield return messageBox2.WaitClick();
 		GameObject.Destroy( messageBox2.gameObject );
 	}

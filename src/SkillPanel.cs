@@ -70,6 +70,10 @@ public class SkillPanel : SkillView
                 }
             }
         }
+        else
+        {
+            item1.gameObject.SetActive(false);
+        }
 
 		// 魂２
 		if( skill.item2_count > 0 )

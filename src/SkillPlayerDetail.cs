@@ -78,8 +78,10 @@ public class SkillPlayerDetail : PlayerView
 
 	public void UpdateSkill()
 	{
-		// Initialize adds new panels but does not clear the old ones, so each call appends more
-		// rows.
+		// The old rows go before Initialize adds the new ones.
+		foreach (Transform child in this.transform.Find("PlayerSkill/SkillPlate/SkillContents")) {
+			Destroy(child.gameObject);
+		}
 		StartCoroutine( Initialize() );
 	}
 

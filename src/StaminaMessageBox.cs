@@ -66,8 +66,8 @@ public class StaminaMessageBox : MonoBehaviour {
 
 		yield return WebAPI.Instance.RequestApi("RecoverStamina", param, false);
 		String result = WebAPI.Instance.GetResult();
-		// On a "false" result the Loading scene stays loaded.
 		if (result == "false") {
+			SceneManager.UnloadScene("Loading");
 			yield break;
 		}
 		

@@ -648,7 +648,8 @@ public class SystemManager : MonoBehaviour
         }//内野安打
         else if (isInfieldHit)
         {
-            for (int i = 0; i >= 0; i--)
+            // Every runner moves up one, from third down to the batter.
+            for (int i = 3; i >= 0; i--)
             {
                 if (runner[i] != null)
                 {

@@ -108,7 +108,13 @@ public class UserManager {
 
         yield return WebAPI.Instance.RequestApi("entryUser", param);
 
-        user = WebAPI.Instance.GetObject<UserData>();
+        // A refused entry keeps the user as it was, so the caller's next step fails and can be retried.
+        UserData entryUser = WebAPI.Instance.GetObject<UserData>();
+        if (entryUser == null)
+        {
+            yield break;
+        }
+        user = entryUser;
 
         yield return SyncUserStatus();
     }

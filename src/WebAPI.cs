@@ -70,8 +70,16 @@ public class WebAPI {
         aes.SetKey(secureCommunicationData.crypto_key, AES_IV);
 
         string url = URL + "secure";
-        yield return Request(url, JsonMapper.ToJson(secureCommunicationData), false); // リクエストはRSAで暗号化
-        secureCommunicationData = this.GetObject<SecureCommunicationData>();
+        // Runs on GameManager like the API requests, so a caller stopped mid-request leaves no lock.
+        yield return GameManager.Instance.StartCoroutine(Request(url, JsonMapper.ToJson(secureCommunicationData), false)); // リクエストはRSAで暗号化
+        // A failed or empty answer opens no session: the key stays 0, so the next request tries again.
+        SecureCommunicationData opened = string.IsNullOrEmpty(www.error) ? this.GetObject<SecureCommunicationData>() : null;
+        if (opened == null)
+        {
+            secureCommunicationData.secure_key = 0;
+            yield break;
+        }
+        secureCommunicationData = opened;
 
         PlayerPrefs.SetInt("secure_key", secureCommunicationData.secure_key);
         PlayerPrefs.SetString("secure_value", secureCommunicationData.secure_value);
@@ -139,6 +147,8 @@ public class WebAPI {
         yield return res;
 
         www = res;
+        // The answer is in: the next request may go, even when decoding this one fails.
+        count--;
         if (!string.IsNullOrEmpty(res.error))
         {
             result = res.error;
@@ -150,7 +160,5 @@ public class WebAPI {
         {
             result = aes.Decrypt(res.text);
         }
-
-        count--;
     }
 }

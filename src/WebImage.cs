@@ -92,21 +92,25 @@ internal class WebImage {
 		}
 		if (www.error == null && www.bytes.Length > 0) {
 			File.WriteAllText(headerCacheFilename, JsonMapper.ToJson(www.responseHeaders));
+			// Each read of www.texture makes a new texture, so it is read once.
+			Texture2D texture = www.texture;
 			if (isPng) {
-				File.WriteAllBytes(imageCacheFilename, www.texture.EncodeToPNG());
+				File.WriteAllBytes(imageCacheFilename, texture.EncodeToPNG());
 			}
 			else {
-				File.WriteAllBytes(imageCacheFilename, www.texture.EncodeToJPG());
+				File.WriteAllBytes(imageCacheFilename, texture.EncodeToJPG());
 			}
-			cache[filename] = www.texture;
+			cache[filename] = texture;
 		}
 	}
 
 	public Texture2D GetTexture2D(string filename, int width = 0, int height = 0) {
 		// メモリキャッシュの検索
+		// A resized texture is kept under its name and size.
+		string minKey = filename + "?" + width + "x" + height;
 		if (width != 0) {
-			if (cacheMin.ContainsKey(filename)) {
-				return cacheMin[filename];
+			if (cacheMin.ContainsKey(minKey)) {
+				return cacheMin[minKey];
 			}
 		}
 		else {
@@ -125,7 +129,7 @@ internal class WebImage {
 						height = width;
 					}
 					TextureScale.Point(texture, width, height);
-					cacheMin[filename] = texture;
+					cacheMin[minKey] = texture;
 				}
 				else {
 					// サイズ指定なしならサイズそのままでメモリキャッシュに突っ込む

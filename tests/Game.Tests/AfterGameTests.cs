@@ -392,6 +392,16 @@ public class AfterGameTests : Harness
     public void RewardGroupsOpenInOrderForMegaphones()
     {
         Login();
+        // A list refused (the account has moved to another device) takes the loading screen away.
+        var key = UserManager.User.access_key;
+        OnScene("Loading", () => new GameObject("LoadingOverlay"));
+        OnServer(u => u.user.access_key = "moved", false);
+        Load("GetQuestPresent");
+        RunUntil(() => Calls("EnumQuestPresent") > 0);
+        StandIn.Frame();
+        Assert.Null(GameObject.Find("LoadingOverlay"));
+        OnServer(u => u.user.access_key = key, false);
+
         Load("GetQuestPresent");
         RunUntil(() => TextOf(chest.presentGroup1[2]) == "Strategy board (1.5h) x1");
         Assert.Equal(new[] { 1, 2, 3 }, Presents());

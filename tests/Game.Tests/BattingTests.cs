@@ -180,6 +180,21 @@ public class BattingTests : Harness
         Assert.Equal(score.ToString(), scene.Ui.scoreText.text);
     }
 
+    // A swing is graded on each axis (perfect, just, meet); the worse of the two counts.
+    [Theory]
+    [InlineData(0, 0.02f, "ジャストミート")]
+    [InlineData(0.1f, 0.02f, "ミート")]
+    [InlineData(0.02f, 0.1f, "ミート")]
+    public void ASwingTakesTheWorseGradeOfItsTwoAxes(float dx, float dy, string grade)
+    {
+        Login();
+        PlayQuest(4);
+
+        scene.Swing(dx, dy);
+
+        Assert.Equal(grade, scene.System.GetResult().transform.Find("meetResultText").GetComponent<Text>().text);
+    }
+
     [Fact]
     public void StealsSucceedOrCostTheRunner()
     {

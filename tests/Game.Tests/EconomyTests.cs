@@ -215,6 +215,14 @@ public class EconomyTests : Harness
         Assert.Equal(50, UserManager.UserStatus.stamina_curr);
         Assert.Equal(900, UserManager.UserStatus.megaphone);
 
+        // Tapped again on the open box, now full: the server refuses and the loading screen goes.
+        box.RecoverStamina("megaphone");
+        Answer(ask, b => b.ClickYesButton());
+        RunUntil(() => Calls("RecoverStamina") == calls + 2);
+        StandIn.Frame();
+        Assert.False(Showing("LoadingOverlay"));
+        Assert.Equal(900, ServerUser.status.megaphone);
+
         // Below 100 megaphones the shop opens instead; its Back closes it over Home.
         BackButton shopBack = null;
         OnScene("Shop", () => shopBack = Build<BackButton>());
@@ -222,7 +230,7 @@ public class EconomyTests : Harness
         box.RecoverStamina("megaphone");
         StandIn.Frame();
         Assert.Contains("Shop", Loaded);
-        Assert.Equal(calls + 1, Calls("RecoverStamina"));
+        Assert.Equal(calls + 2, Calls("RecoverStamina"));
         Assert.Equal(10, ServerUser.status.stamina_curr);
         shopBack.OnClick();
         StandIn.Frame();
@@ -275,11 +283,19 @@ public class EconomyTests : Harness
         button.OnClick();
         Answer("「300メガホン」を使用して\nチケットを回復しますか？", b => b.ClickNoButton());
 
-        OnServer(u => u.status.megaphone = 299);
+        // Megaphones spent elsewhere since the last sync: the server refuses and the loading screen goes.
+        OnServer(u => u.status.megaphone = 299, false);
+        button.OnClick();
+        Answer("「300メガホン」を使用して\nチケットを回復しますか？", b => b.ClickYesButton());
+        RunUntil(() => Calls("RecoverTicket") == calls + 1);
+        StandIn.Frame();
+        Assert.False(Showing("LoadingOverlay"));
+
+        Run(UserManager.Instance.Sync());
         button.OnClick();
         StandIn.Frame();
         Assert.Contains("Shop", Loaded);
-        Assert.Equal(calls, Calls("RecoverTicket"));
+        Assert.Equal(calls + 1, Calls("RecoverTicket"));
         Assert.Equal(1, UserManager.UserStatus.ticket_curr);
     }
 

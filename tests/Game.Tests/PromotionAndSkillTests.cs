@@ -268,6 +268,10 @@ public class PromotionAndSkillTests : Harness
         // A skill at its last level has no next step to list.
         SetSkill(1, 2, 3);
         Assert.DoesNotContain(OpenSkills(1, 1), p => p.skillId == 2);
+        // The list updated in place shows its rows once.
+        skills.UpdateSkill();
+        StandIn.Frame();
+        Assert.Single(skills.GetComponentsInChildren<SkillPanel>());
     }
 
     [Fact]

@@ -226,6 +226,12 @@ public class QuestTests : Harness
     [Fact]
     public void InningShowsStageSwitchesOrdersAndStartsWithTheChosenBatter()
     {
+        // A stage with one bonus mission and one reward lists just that one.
+        OpenStage(2, 7);
+        inning.OpenBonusMissionDetailPanel();
+        var rows = inning.transform.Find("BonusMissionDetailPanel").GetComponent<BonusMissionDetailPanel>().bonusMissionList;
+        Assert.Equal(new[] { "Get a hit", "", "" }, rows.Select(r => r.transform.Find("TextDetail").GetComponent<Text>().text));
+
         OpenStage(1, 3);
         Assert.Equal("Inning 3", inning.stageName.text);
         Assert.Equal("Get 1 hit(s)", inning.mainMission.text);

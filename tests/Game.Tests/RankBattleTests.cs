@@ -61,7 +61,9 @@ public class RankBattleTests : Harness
         }
         var image = new GameObject("RankBattleImage");
         image.SetActive(false);
-        image.AddComponent<RankBattleImage>().filename = "top.png";
+        var top = image.AddComponent<RankBattleImage>();
+        top.filename = "top.png";
+        top.autoReload = true;
         image.SetActive(true);
 
         npcButton = Build<RankBattleNpcPitcherButton>();
@@ -96,6 +98,13 @@ public class RankBattleTests : Harness
         }
         go.SetActive(true);
         return go.GetComponent<Text>();
+    }
+
+    /// <summary>The image cache's file of the image (named by the MD5 of its name).</summary>
+    static string CachedImage(string name)
+    {
+        var hash = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(name));
+        return Application.temporaryCachePath + "/image/" + string.Concat(hash.Select(b => b.ToString("x2")));
     }
 
     /// <summary>Players that joined the team earlier (scouted in the quests).</summary>
@@ -163,9 +172,8 @@ public class RankBattleTests : Harness
         Assert.Equal("Top players get megaphones.", texts["REWARD"].text);
         Assert.Equal(new[] { "0 本", "－", "0 本", "－" }, new[] { "TOTAL POINT", "TOTAL RANK", "BEST POINT", "BEST RANK" }.Select(k => texts[k].text));
         Assert.True(start.GetComponent<Button>().interactable);
-        // The event's image, named after the event, is fetched and kept in the image cache (by the name's MD5).
-        var hash = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes("event1_top.png"));
-        RunUntil(() => System.IO.File.Exists(Application.temporaryCachePath + "/image/" + string.Concat(hash.Select(b => b.ToString("x2")))), 5);
+        // The event's image, named after the event, is fetched and kept in the image cache.
+        RunUntil(() => System.IO.File.Exists(CachedImage("event1_top.png")), 5);
 
         // The event player is chosen once among the owned candidates, then the game starts.
         start.OnClick();
@@ -183,6 +191,10 @@ public class RankBattleTests : Harness
         Assert.Equal(11, ServerUser.rank_records[0].player_id1);
         Assert.Equal(4, ServerUser.status.ticket_curr);
         Assert.Equal("Home run derby", batting.Canvas.Find("MissionPanel/Text").GetComponent<Text>().text);
+        // The top screen's image, reloading by itself, stopped with its scene: a new name fetches nothing.
+        GameManager.Instance.rankBattle.rank_battle_img = "event1_next_";
+        StandIn.Frame();
+        Assert.False(System.IO.File.Exists(CachedImage("event1_next_top.png")));
 
         // A home run scores the mission and gives its ball back; other pitches use the ten balls.
         var mission = batting.Canvas.Find("MissionPanel/clearText").GetComponent<Text>();

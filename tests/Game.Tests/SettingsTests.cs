@@ -361,6 +361,8 @@ public class SettingsTests : Harness
         Build<CacheClearButton>().OnClick();
         Assert.False(Directory.Exists(cache + "/master"));
         Assert.False(Directory.Exists(cache + "/image"));
+        // A second press finds nothing left to clear.
+        Build<CacheClearButton>().OnClick();
 
         // The next launch syncs the master data afresh and downloads the card again.
         Relaunch();

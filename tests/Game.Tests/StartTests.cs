@@ -97,6 +97,22 @@ public class StartTests : Harness
         Assert.Equal("データ移行後の\n古い端末では\nご利用できません。(" + oldId + ")", OpenMessageBox().messageText.text);
         OpenMessageBox().ClickOKButton();
         RunUntil(() => StandIn.QuitRequested);
+
+        // Out of the server's reach, the key exchange opens no session and the request ends with
+        // the network's error.
+        var url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1/");
+        try
+        {
+            NewDevice();
+            Run(WebAPI.Instance.RequestApi("GetMaintenance"));
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        }
+        Assert.Equal(0, PlayerPrefs.GetInt("secure_key", 0));
+        Assert.NotEmpty(WebAPI.Instance.getWWW().error);
     }
 
     [Fact]
