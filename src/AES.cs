@@ -38,7 +38,7 @@ public class AES {
 
         // メモリストリームを作成
         MemoryStream mStream = new MemoryStream();
-        // 書き込み用CryptStreamを作成
+        // 書き込み用CryptoStreamを作成
         CryptoStream ctStream = new CryptoStream(mStream, cryptor, CryptoStreamMode.Write);
         // 暗号化テキストを暗号化ストリームに書き込み
         byte[] buff = Encoding.UTF8.GetBytes(toEncrypt);

@@ -62,7 +62,7 @@ public class BallManager : MonoBehaviour
 	public GameObject pitcher;
 	public GameObject batter;
 	bool isReachForHomeBase = false;
-	int stealCoutOld;
+	int stealCountOld;
 
 	void Start()
 	{
@@ -240,12 +240,12 @@ public class BallManager : MonoBehaviour
 		// Runners and score are settled before the steal result is shown.
 		bool result = this.Result();
 		if (this.systemManager.stealTrigger && this.systemManager.GetStealFlg()) {
-			int stealCout = this.systemManager.GetStealCount();
+			int stealCount = this.systemManager.GetStealCount();
 			Sprite stealImage = null;
 			// A steal counts as successful only if the steal count changed since the last check.
-			if (stealCout != this.stealCoutOld) {
+			if (stealCount != this.stealCountOld) {
 				stealImage = this.uiManager.stealSuccessSprite;
-				this.stealCoutOld = stealCout;
+				this.stealCountOld = stealCount;
 			}
 			else {
 				stealImage = this.uiManager.stealFailedSprite;

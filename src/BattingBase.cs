@@ -45,7 +45,7 @@ public class BattingBase
 	{
 		if (batters == null || batters.Length == 0)
 		{
-			return TeamMemberData.GenerateDammyData();
+			return TeamMemberData.GenerateDummyData();
 		}
 		// Stores the wrapped index so subclasses can see the current lineup slot.
 		this.batterCount = batterCount % batters.Length;

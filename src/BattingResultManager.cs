@@ -682,10 +682,10 @@ public class BattingResultManager : MonoBehaviour
     /// </summary>
     private void CalculateBattingBallType(Vector3 meetPos, Vector3 ballPos, int battingDirection, bool doubleLiner,bool doubleFly)
     {//打球速度を算出
-        int roolet;
+        int roulette;
         int groundBallProbability = 0;
         int flyBallProbability = 0;
-        int ligerProbability = 0;
+        int linerProbability = 0;
         int total = 100;
 
         switch (battingResult)
@@ -704,29 +704,29 @@ public class BattingResultManager : MonoBehaviour
                     case PlayerData.Ballistic.LOW:
                         groundBallProbability = 40;
                         flyBallProbability = 30;
-                        ligerProbability = 30;
+                        linerProbability = 30;
                         break;
                     case PlayerData.Ballistic.MEDIUM:
                         groundBallProbability = 40;
                         flyBallProbability = 40;
-                        ligerProbability = 20;
+                        linerProbability = 20;
                         break;
                     case PlayerData.Ballistic.HIGH:
                         groundBallProbability = 40;
                         flyBallProbability = 20;
-                        ligerProbability = 40;
+                        linerProbability = 40;
                         break;
 
                 }
-                total = groundBallProbability + flyBallProbability + ligerProbability;//振り分けられた数をたす
+                total = groundBallProbability + flyBallProbability + linerProbability;//振り分けられた数をたす
 
-                roolet = UnityEngine.Random.Range(1, total + 1);
+                roulette = UnityEngine.Random.Range(1, total + 1);
                 // For outs, the liner weight is used for type 2 and the fly weight for type 3.
-                if (roolet <= groundBallProbability)
+                if (roulette <= groundBallProbability)
                 {
                     ballManager.battingBallType = 1;
                 }
-                else if (roolet <= groundBallProbability + flyBallProbability)
+                else if (roulette <= groundBallProbability + flyBallProbability)
                 {
                     ballManager.battingBallType = 3;
                 }
@@ -747,27 +747,27 @@ public class BattingResultManager : MonoBehaviour
                     case PlayerData.Ballistic.LOW:
                         groundBallProbability = 60;
                         flyBallProbability = 25;
-                        ligerProbability = 15;
+                        linerProbability = 15;
                         break;
                     case PlayerData.Ballistic.MEDIUM:
                         groundBallProbability = 20;
                         flyBallProbability = 60;
-                        ligerProbability = 20;
+                        linerProbability = 20;
                         break;
                     case PlayerData.Ballistic.HIGH:
                         groundBallProbability = 15;
                         flyBallProbability = 25;
-                        ligerProbability = 60;
+                        linerProbability = 60;
                         break;
                 }
-                total = groundBallProbability + flyBallProbability + ligerProbability;//振り分けられた数をたす
+                total = groundBallProbability + flyBallProbability + linerProbability;//振り分けられた数をたす
 
-                roolet = UnityEngine.Random.Range(1, total + 1);
-                if (roolet <= groundBallProbability)
+                roulette = UnityEngine.Random.Range(1, total + 1);
+                if (roulette <= groundBallProbability)
                 {
                     ballManager.battingBallType = 1;
                 }
-                else if (roolet <= groundBallProbability + flyBallProbability)
+                else if (roulette <= groundBallProbability + flyBallProbability)
                 {
                     ballManager.battingBallType = 3;
                 }
@@ -782,17 +782,17 @@ public class BattingResultManager : MonoBehaviour
                     case PlayerData.Ballistic.LOW:
                         groundBallProbability = 60;
                         flyBallProbability = 25;
-                        ligerProbability = 15;
+                        linerProbability = 15;
                         break;
                     case PlayerData.Ballistic.MEDIUM:
                         groundBallProbability = 20;
                         flyBallProbability = 60;
-                        ligerProbability = 20;
+                        linerProbability = 20;
                         break;
                     case PlayerData.Ballistic.HIGH:
                         groundBallProbability = 15;
                         flyBallProbability = 25;
-                        ligerProbability = 60;
+                        linerProbability = 60;
                         break;
                 }
                 // Rerolls until a grounder does not go to centre. A centre double fly sets type 4
@@ -801,14 +801,14 @@ public class BattingResultManager : MonoBehaviour
                 {
                     // The liner weight is left out, so a double liner is only a grounder or type
                     // 3.
-                    roolet = UnityEngine.Random.Range(1, groundBallProbability + flyBallProbability + 1);
+                    roulette = UnityEngine.Random.Range(1, groundBallProbability + flyBallProbability + 1);
                     if (doubleLiner)
                     {
-                        if (roolet <= groundBallProbability)
+                        if (roulette <= groundBallProbability)
                         {
                             ballManager.battingBallType = 1;
                         }
-                        else if (roolet <= groundBallProbability + flyBallProbability)
+                        else if (roulette <= groundBallProbability + flyBallProbability)
                         {
                             ballManager.battingBallType = 3;
                         }
@@ -824,30 +824,30 @@ public class BattingResultManager : MonoBehaviour
                     case PlayerData.Ballistic.LOW:
                         groundBallProbability = 60;
                         flyBallProbability = 25;
-                        ligerProbability = 15;
+                        linerProbability = 15;
                         break;
                     case PlayerData.Ballistic.MEDIUM:
                         groundBallProbability = 20;
                         flyBallProbability = 60;
-                        ligerProbability = 20;
+                        linerProbability = 20;
                         break;
                     case PlayerData.Ballistic.HIGH:
                         groundBallProbability = 15;
                         flyBallProbability = 25;
-                        ligerProbability = 60;
+                        linerProbability = 60;
                         break;
                 }
-                total = groundBallProbability + flyBallProbability + ligerProbability;//振り分けられた数をたす
+                total = groundBallProbability + flyBallProbability + linerProbability;//振り分けられた数をたす
                 // The loop exits only when the type or direction changes; with a centre direction
                 // a grounder is always rerolled.
                 do//進行方向とは反対方向に打球が飛ぶ場合が発生しないようにする
                 {
-                    roolet = UnityEngine.Random.Range(1, total + 1);
-                    if (roolet <= groundBallProbability)
+                    roulette = UnityEngine.Random.Range(1, total + 1);
+                    if (roulette <= groundBallProbability)
                     {
                         ballManager.battingBallType = 1;
                     }
-                    else if (roolet <= groundBallProbability + flyBallProbability)
+                    else if (roulette <= groundBallProbability + flyBallProbability)
                     {
                         ballManager.battingBallType = 3;
                     }
@@ -1323,9 +1323,9 @@ public class BattingResultManager : MonoBehaviour
         }
         // Always the last step, so ball and camera start moving only after the result and targets
         // are set.
-        FromPitchingMoveToBatingMove();
+        FromPitchingMoveToBattingMove();
     }
-    private void FromPitchingMoveToBatingMove()
+    private void FromPitchingMoveToBattingMove()
     {
         ballManager.isPitchingMove = false;
         ballManager.isBattingMove = true;

@@ -32,13 +32,13 @@ public class LocalFile
         }
     }
 
-    public static bool Save<T>(string filaname, T data)
+    public static bool Save<T>(string filename, T data)
     {
         try
         {
             var json = JsonMapper.ToJson(data);
             var crypt = aes.Encrypt(json);
-            File.WriteAllText(filaname, crypt);
+            File.WriteAllText(filename, crypt);
         }
         catch (Exception e)
         {

@@ -106,7 +106,7 @@ public class OldEncrypt
         cryptoStream.Read(bytesDataToDecrypt, 0, bytesDataToDecrypt.Length);
 
         // 復号化文字列はそのまま長すぎのため
-        string dataTpDecrypt = Encoding.UTF8.GetString(bytesDataToDecrypt);
-        return dataTpDecrypt.TrimEnd((char)0);
+        string decryptedText = Encoding.UTF8.GetString(bytesDataToDecrypt);
+        return decryptedText.TrimEnd((char)0);
     }
 }

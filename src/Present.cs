@@ -46,8 +46,8 @@ public class Present : MonoBehaviour
             // entry.
             button.onClick.AddListener(Receive(presentData, gameObject));
 
-            var presnetView = gameObject.GetComponent<UserPresentView>();
-            presnetView.Initialize(presentData.user_present_id);
+            var presentView = gameObject.GetComponent<UserPresentView>();
+            presentView.Initialize(presentData.user_present_id);
         }
     }
 

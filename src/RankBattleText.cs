@@ -29,9 +29,9 @@ class RankBattleText : TextBase {
 					}
 					if( type == Type.NPC_PITCHER_NAME ) {
 						// NPC表示
-						NpcPitcherData npmpPlayer = RankBattleNPCMaster.Instance.GetNpcPitcher( rankBattle.rank_battle_id, rankBattle.user_record.play_record_total );
-						if( npmpPlayer != null ) {
-							return npmpPlayer.Player.player_name;
+						NpcPitcherData npcPitcher = RankBattleNPCMaster.Instance.GetNpcPitcher( rankBattle.rank_battle_id, rankBattle.user_record.play_record_total );
+						if( npcPitcher != null ) {
+							return npcPitcher.Player.player_name;
 						}
 					}
 				}

@@ -72,16 +72,16 @@ public class Scout : MonoBehaviour
         playerList = new List<PlayerData>();
 
         // 獲得可能な選手を取得
-        var getPlayersIds = quest.GetPlayerIds();
+        var getPlayerIds = quest.GetPlayerIds();
         // The last entry of GetPlayerIds is the bonus player, so the loop stops one short and
         // leaves it out of the selectable list.
-        for (int i = 0; i < getPlayersIds.Length - 1; ++i) {
-            if (getPlayersIds[i] == 0)
+        for (int i = 0; i < getPlayerIds.Length - 1; ++i) {
+            if (getPlayerIds[i] == 0)
                 continue;
 
             // 登録されていなければ表示
-            if (!TeamMemberManager.Instance.Exist(getPlayersIds[i])) {
-                var player = PlayerMaster.Instance.Get(getPlayersIds[i]);
+            if (!TeamMemberManager.Instance.Exist(getPlayerIds[i])) {
+                var player = PlayerMaster.Instance.Get(getPlayerIds[i]);
                 playerList.Add(player);
             }
         }
@@ -92,7 +92,7 @@ public class Scout : MonoBehaviour
         // 選手が存在しないとき
         if (playerList.Count == 0) {
             // ボーナス選手が登録されていなければ、リストアップの呼び出しへ
-            int playerId = getPlayersIds[getPlayersIds.Length - 1];
+            int playerId = getPlayerIds[getPlayerIds.Length - 1];
             if (playerId != 0 && !TeamMemberManager.Instance.Exist(playerId)) {
                 yield return this.ScoutListup();
             } else {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class SendInquiryButton : ButtonBase {
-	private const string MAIL_ADRESS = "support@inquiry.example";
+	private const string MAIL_ADDRESS = "support@inquiry.example";
 	private const string NEW_LINE_STRING		= "\n";
 	private const string CAUTION_STATEMENT		= "---以下の内容はそのままで---" + NEW_LINE_STRING;
 	/// <summary>
@@ -27,6 +27,6 @@ public class SendInquiryButton : ButtonBase {
 		
 		title = System.Uri.EscapeDataString( title );
 		
-		Application.OpenURL( "mailto:" + SendInquiryButton.MAIL_ADRESS + "?subject=" + title + "&body=" + body );
+		Application.OpenURL( "mailto:" + SendInquiryButton.MAIL_ADDRESS + "?subject=" + title + "&body=" + body );
 	}
 }

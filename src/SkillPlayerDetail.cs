@@ -52,17 +52,17 @@ public class SkillPlayerDetail : PlayerView
 
 		UserHaveTickets.text = UserItemManager.Instance.GetAmount(ItemData.ItemID.MOUKODAMASHII).ToString();
 
-		var playerSkillMsters = PlayerSkillMaster.Instance.ToArray().Where( m => m.player_id == playerId ).ToArray();
+		var playerSkillMasters = PlayerSkillMaster.Instance.ToArray().Where( m => m.player_id == playerId ).ToArray();
 		
-		foreach( var playerSkillMster in playerSkillMsters ) {
+		foreach( var playerSkillMaster in playerSkillMasters ) {
 
 			// 選手スキル情報
-			var playerSkill = MemberSkillManager.Instance.ToArray ().Where (m => m.player_id == playerId && m.skill_id == playerSkillMster.skill_id).FirstOrDefault ();
+			var playerSkill = MemberSkillManager.Instance.ToArray ().Where (m => m.player_id == playerId && m.skill_id == playerSkillMaster.skill_id).FirstOrDefault ();
 			// A skill the member does not have yet starts from the master's initial level.
-			var playerSkillLevel = playerSkill != null ? playerSkill.skill_level : playerSkillMster.skill_level_initial;
+			var playerSkillLevel = playerSkill != null ? playerSkill.skill_level : playerSkillMaster.skill_level_initial;
 			// Picks the row whose pre_skill_level matches the current level, which is the next
 			// step. A skill with no such row is at its end and is skipped.
-			var skill = SkillMaster.Instance.ToArray ().Where (m => m.skill_id == playerSkillMster.skill_id && m.pre_skill_level == playerSkillLevel).FirstOrDefault ();
+			var skill = SkillMaster.Instance.ToArray ().Where (m => m.skill_id == playerSkillMaster.skill_id && m.pre_skill_level == playerSkillLevel).FirstOrDefault ();
 			if (skill == null)
 				continue;
 

@@ -20,13 +20,13 @@ public class StartButton : ButtonBase {
         if (!Debug.isDebugBuild)
         {
             yield return WebAPI.Instance.RequestApi("GetMaintenance");
-            MaintenanceData maintenaceData = WebAPI.Instance.GetObject<MaintenanceData>();
+            MaintenanceData maintenanceData = WebAPI.Instance.GetObject<MaintenanceData>();
             // A non-null result means maintenance is on. That screen loads on top of this one and
             // the sync is skipped.
-            if (maintenaceData != null)
+            if (maintenanceData != null)
             {
-                MaintenanceController.title = maintenaceData.title;
-                MaintenanceController.body = maintenaceData.body;
+                MaintenanceController.title = maintenanceData.title;
+                MaintenanceController.body = maintenanceData.body;
                 // メンテナンス画面を表示する
                 SceneManager.LoadScene("Maintenance", LoadSceneMode.Additive);
                 yield break;

@@ -35,11 +35,11 @@ public class SyncController : MonoBehaviour {
 		// Debug builds skip the maintenance check so development continues during maintenance.
 		if ( checkMaintenance && !Debug.isDebugBuild ) {
 			yield return WebAPI.Instance.RequestApi( "GetMaintenance" );
-			MaintenanceData maintenaceData = WebAPI.Instance.GetObject< MaintenanceData >();
+			MaintenanceData maintenanceData = WebAPI.Instance.GetObject< MaintenanceData >();
 			// メンテ中
-			if ( maintenaceData != null ) {
-				MaintenanceController.title = maintenaceData.title;
-				MaintenanceController.body = maintenaceData.body;
+			if ( maintenanceData != null ) {
+				MaintenanceController.title = maintenanceData.title;
+				MaintenanceController.body = maintenanceData.body;
 				SceneManager.LoadScene( "Maintenance", LoadSceneMode.Additive );
 				yield break;
 			}

@@ -4,8 +4,8 @@ using UnityEngine.UI;
 public class SystemManager : MonoBehaviour
 {
     //ストライクゾーンコライダー判定のサイズ
-    public const float STRKE_ZONE_WIDTH = 0.45f;
-    public const float STRKE_ZONE_HEIGHT = 0.6f;
+    public const float STRIKE_ZONE_WIDTH = 0.45f;
+    public const float STRIKE_ZONE_HEIGHT = 0.6f;
 
     //シリアライズ----
     [SerializeField] private ControlManager controlManager;
@@ -71,7 +71,7 @@ public class SystemManager : MonoBehaviour
     /// <returns></returns>
     public bool CheckStrikeZone()
     {
-        // These bounds match STRKE_ZONE_WIDTH, 0.45 wide centred on 0, and STRKE_ZONE_HEIGHT, 0.6
+        // These bounds match STRIKE_ZONE_WIDTH, 0.45 wide centred on 0, and STRIKE_ZONE_HEIGHT, 0.6
         // tall from 0.5 to 1.1.
         return ((-0.225f <= ballManager.pitchingGoalPos.x && ballManager.pitchingGoalPos.x <= 0.225f)
             && (0.5f <= ballManager.pitchingGoalPos.y && ballManager.pitchingGoalPos.y <= 1.1f));

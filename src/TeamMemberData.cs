@@ -214,7 +214,7 @@ public class TeamMemberData : DataBase
 	/// <summary>
 	/// AR用にダミーのチームメンバーデータを生成する
 	/// </summary>
-	public static TeamMemberData GenerateDammyData()
+	public static TeamMemberData GenerateDummyData()
 	{
 		// rank, exp and status keep their defaults of 0.
 		var teamMember = new TeamMemberData();
