@@ -26,7 +26,7 @@ public class AllplayerAndMemberList : MonoBehaviour
     /// <summary>
     /// Holds the order the next SortPlayer call will use, not the one shown now.
     /// </summary>
-    private PlayerData.Order sortOrderNum;
+    private PlayerData.Order nextSortOrder;
 
     public GameObject contents;
     public GameObject prefab;
@@ -43,7 +43,7 @@ public class AllplayerAndMemberList : MonoBehaviour
 
     public void SortPlayer()
     {
-            StartCoroutine(Initialize(sortOrderNum));
+            StartCoroutine(Initialize(nextSortOrder));
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ public class AllplayerAndMemberList : MonoBehaviour
         }
 
         // Steps to the next order and wraps to NONE past the last label, RUN.
-        sortOrderNum = (int)order + 1 >= SortTypeNameList.Count ? PlayerData.Order.NONE : order + 1;
+        nextSortOrder = (int)order + 1 >= SortTypeNameList.Count ? PlayerData.Order.NONE : order + 1;
         // Only positions before SP are listed.
         System.Collections.Generic.IEnumerable<PlayerData> lstData = DataTableBase<PlayerMaster, PlayerData>.Instance.GetTable().Values.Where(v => v.position < PlayerData.Position.PITCHER).OrderBy(orderBy);
 

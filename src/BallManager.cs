@@ -374,47 +374,47 @@ public class BallManager : MonoBehaviour
 
 	void CalculateBattingGoroGoalPos()
 	{
-		float battingBallZ = 0.0f;
+		float battingBallSpeedFactor = 0.0f;
 		float battingGoalPosZ = 0.0f;
 		float battingGoalPosY = 0.0f;
 		switch (battingBallType) {
 		case 1: // ライナー
-			battingBallZ = 1;
+			battingBallSpeedFactor = 1;
 			battingGoalPosZ = 0.8f;
 			battingGoalPosY = 0.8f;
 			break;
 		case 2: // フライ
-			battingBallZ = 1;
+			battingBallSpeedFactor = 1;
 			battingGoalPosZ = 0.2f;
 			if (this.boundTime == 0) {
 				battingGoalPosY = 0.05f;
-				battingBallZ = 0.35f;
+				battingBallSpeedFactor = 0.35f;
 			} else {
 				battingGoalPosY = 0.25f;
-				battingBallZ = 0.7f;
+				battingBallSpeedFactor = 0.7f;
 			}
 			break;
 		case 3: // ゴロ
 			if (this.boundTime == 0) {
-				battingBallZ = 0.5f;
+				battingBallSpeedFactor = 0.5f;
 			} else {
-				battingBallZ = 0.5f;
+				battingBallSpeedFactor = 0.5f;
 			}
 			battingGoalPosZ = 0.2f;
 			battingGoalPosY = 0.3f;
 			break;
 		case 4: // 引っ張り
 			if (this.boundTime == 0) {
-				battingBallZ = 0.5f;
+				battingBallSpeedFactor = 0.5f;
 			} else {
-				battingBallZ = 1;
+				battingBallSpeedFactor = 1;
 			}
 			battingGoalPosZ = 0.2f;
 			battingGoalPosY = 0.5f;
 			break;
 		}
 		// Multiplies into the current speed, so the factors compound across bounces.
-		this.battingBallSpeed = this.battingBallSpeed * battingBallZ;
+		this.battingBallSpeed = this.battingBallSpeed * battingBallSpeedFactor;
 		// Pushes the goal further along the ground direction from the old start. Example: start
 		// (0,1,0), goal (0,0,10) and factor 0.2 give a goal of (0,0,12).
 		this.battingGoalPos += (this.battingGoalPos - new Vector3(this.battingStartPos.x, 0, this.battingStartPos.z)) * battingGoalPosZ;

@@ -116,22 +116,22 @@ public class BatterInfo : MonoBehaviour
 		{
 			int result = 0;
 			// Ranks not listed here, or a condition with no master entry, give 0.
-			PlayerConditionData byCondition = PlayerConditionMaster.Instance.GetByCondition(Cond);
-			if (byCondition != null)
+			PlayerConditionData condition = PlayerConditionMaster.Instance.GetByCondition(Cond);
+			if (condition != null)
 			{
-				if (byCondition.display_rank == "絶不調")
+				if (condition.display_rank == "絶不調")
 				{
 					result = -40;
 				}
-				else if (byCondition.display_rank == "不調")
+				else if (condition.display_rank == "不調")
 				{
 					result = -20;
 				}
-				else if (byCondition.display_rank == "好調")
+				else if (condition.display_rank == "好調")
 				{
 					result = 10;
 				}
-				else if (byCondition.display_rank == "絶好調")
+				else if (condition.display_rank == "絶好調")
 				{
 					result = 20;
 				}
@@ -146,17 +146,16 @@ public class BatterInfo : MonoBehaviour
 	/// </summary>
 	public int GetSkillCorrectValue(SkillEffectData.Target target)
 	{
-		int num = 0;
-		MemberSkillData[] array = memberSkills;
-		foreach (MemberSkillData memberSkillData in array)
+		int total = 0;
+		foreach (MemberSkillData memberSkillData in memberSkills)
 		{
 			SkillData skillData = SkillMaster.Instance.GetSkillData(memberSkillData.skill_id, memberSkillData.skill_level);
 			if (skillData != null && IsSkillCondition(skillData.skill_condition))
 			{
-				num += SkillEffectMaster.Instance.GetValue(memberSkillData.skill_id, memberSkillData.skill_level, target);
+				total += SkillEffectMaster.Instance.GetValue(memberSkillData.skill_id, memberSkillData.skill_level, target);
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public void SetBatterAbility(SystemManager systemManager)

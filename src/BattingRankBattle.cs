@@ -305,7 +305,7 @@ public class BattingRankBattle : BattingBase
         yield return systemManager.StartCoroutine(webApi.RequestApi("SetRankBattleResult", request));
         
         // WebAPIよりオブジェクトを取得
-        BattingResultData clearStageData = webApi.GetObject<BattingResultData>();
+        BattingResultData resultData = webApi.GetObject<BattingResultData>();
         yield return UserManager.Instance.Sync(false);
 
         // チーム全体の結果も取得する
@@ -325,12 +325,12 @@ public class BattingRankBattle : BattingBase
         int[] get_exps = new int[this.batters.Length];
         for( int i = 0 ; i < this.batters.Length ; i ++ )
         {
-            for (int j = 0; j < clearStageData.team_members.Length; j++)
+            for (int j = 0; j < resultData.team_members.Length; j++)
             {
-                if (this.batters[i].player_id == clearStageData.team_members[j].player_id)
+                if (this.batters[i].player_id == resultData.team_members[j].player_id)
                 {
-                    this.batters[i] = clearStageData.team_members[j];
-                    get_exps[i] = clearStageData.get_exps[j];
+                    this.batters[i] = resultData.team_members[j];
+                    get_exps[i] = resultData.get_exps[j];
                     break;
                 }
             }
@@ -341,8 +341,8 @@ public class BattingRankBattle : BattingBase
 
         BattingResultData.Instance.type = BattingResultData.Type.RANK_BATTLE;
 
-        BattingResultData.Instance.user_quest = clearStageData.user_quest;
-        BattingResultData.Instance.present_id = clearStageData.present_id;
+        BattingResultData.Instance.user_quest = resultData.user_quest;
+        BattingResultData.Instance.present_id = resultData.present_id;
         BattingResultData.Instance.get_exps = get_exps;
         BattingResultData.Instance.team_members = this.batters;
         BattingResultData.Instance.score = this.GetMissionValue(systemManager, mission);

@@ -41,10 +41,10 @@ public class BoardDetailPanel : MonoBehaviour {
 	/// <summary>
 	/// Counts come from the caller, where an item the user does not hold is 0.
 	/// </summary>
-	public void InitBoards(int aon, int atw, int ath) {
-		this.boardOneAmount = aon;
-		this.boardTwoAmount = atw;
-		this.boardThreeAmount = ath;
+	public void InitBoards(int boardOneAmount, int boardTwoAmount, int boardThreeAmount) {
+		this.boardOneAmount = boardOneAmount;
+		this.boardTwoAmount = boardTwoAmount;
+		this.boardThreeAmount = boardThreeAmount;
 		SetBoards();
 	}
 

@@ -8,14 +8,14 @@ public class CacheClearButton : ButtonBase
 		AudioManager.Instance.PlayOK();
 		Caching.CleanCache();
 
-		string[] re = new string[]{"master", "image", "header"};
-		foreach(string v in re){
-			string pachPath = Application.temporaryCachePath + "/" + v;
+		string[] cacheFolders = new string[]{"master", "image", "header"};
+		foreach(string folderName in cacheFolders){
+			string folderPath = Application.temporaryCachePath + "/" + folderName;
 			// A folder already cleared (or never made) has nothing to delete.
-			if(!Directory.Exists(pachPath)){
+			if(!Directory.Exists(folderPath)){
 				continue;
 			}
-			string[] files = Directory.GetFiles(pachPath);
+			string[] files = Directory.GetFiles(folderPath);
 			foreach(string fileName in files){
 				// Attributes are reset so read-only files can still be deleted.
 				File.SetAttributes(fileName, FileAttributes.Normal);
@@ -23,7 +23,7 @@ public class CacheClearButton : ButtonBase
 			}
 			// This delete is not recursive, so it works only because the files were removed above;
 			// any subfolder makes it throw.
-			Directory.Delete(pachPath, false);
+			Directory.Delete(folderPath, false);
 		}
 	}
 }

@@ -8,7 +8,7 @@ using LitJson;
 
 public class ClearPlayerView : PlayerView {
 	/// <summary>
-	/// isMax is true when the exp gained inside the current level is less than stageExp, meaning a
+	/// isLevelUp is true when the exp gained inside the current level is less than stageExp, meaning a
 	/// level boundary was crossed.
 	/// </summary>
 	public void Initialize(int playerId, int stageExp) {
@@ -19,14 +19,14 @@ public class ClearPlayerView : PlayerView {
 		TeamMemberData teamMember = DataTableBase<TeamMemberManager, TeamMemberData>.Instance.Get(playerId);
 		int currentLevelExp = teamMember.GetCurrentLevelExp();
 		// Example: exp 1250 with current level starting at 1200 gives 50; a stage exp of 80 then
-		// sets isMax.
+		// sets isLevelUp.
 		int gotExp = teamMember.exp-currentLevelExp;
 
-		bool isMax = (gotExp < stageExp);
+		bool isLevelUp = (gotExp < stageExp);
 
 		LevelupIf[] levelupIfs =  transform.gameObject.GetComponentsInChildren<LevelupIf>();
 		foreach (LevelupIf levelupIf in levelupIfs) {
-			levelupIf.Initialize(isMax);
+			levelupIf.Initialize(isLevelUp);
 		}	
 	}
 }

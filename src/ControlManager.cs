@@ -181,8 +181,8 @@ public class ControlManager : MonoBehaviour
         }
 
         // The bunt marker is mirrored for a left-handed batter.
-        int a = (batterInfo.dominantBat == PlayerData.Dominant.RIGHT) ? 1 : -1;
-        uiManager.buntObj.GetComponent<RectTransform>().localScale = new Vector3(a, 1, 1);
+        int scaleX = (batterInfo.dominantBat == PlayerData.Dominant.RIGHT) ? 1 : -1;
+        uiManager.buntObj.GetComponent<RectTransform>().localScale = new Vector3(scaleX, 1, 1);
         // Viewport 0..1 is mapped onto a 720x1280 canvas centred at the origin: x 0.5 gives 0, y
         // 0.75 gives 320.
         uiManager.buntObj.GetComponent<RectTransform>().anchoredPosition = new Vector3(720.0f * Camera.main.WorldToViewportPoint(new Vector3(0f, 0.8f, -18)).x - 360.0f, 1280.0f * Camera.main.WorldToViewportPoint(buntGoalPos).y - 640.0f, 0);

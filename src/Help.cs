@@ -21,14 +21,14 @@ public class Help : MonoBehaviour
 		webViewObject.SetVisibility(true);
 
 		// Margins scale from screen height. For a height of 1280, h_center is 720, so left is 60,
-		// bottom 260 and right 20.
+		// top 260 and bottom 20.
 		int h_center = Screen.height / 16 * 9; // この画面の中心が16:9でゲーム全体が16:9
 		int left = h_center * 60 / 720;
-		int bottom = Screen.height * 260 / 1280;
-		int right = Screen.height * 20 / 1280;
+		int top = Screen.height * 260 / 1280;
+		int bottom = Screen.height * 20 / 1280;
 
 
-		webViewObject.SetMargins (left, bottom, left, right);
+		webViewObject.SetMargins (left, top, left, bottom);
 	}
 
 	// Update is called once per frame

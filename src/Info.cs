@@ -21,13 +21,13 @@ public class Info : MonoBehaviour
 		webViewObject.SetVisibility(true);
 
 
-		// For a height of 1280, h_center is 720, so left is 30, bottom 116 and right 164.
+		// For a height of 1280, h_center is 720, so left is 30, top 116 and bottom 164.
 		int h_center = Screen.height / 16 * 9; // この画面の中心が16:9でゲーム全体が16:9
 		int left = h_center * 30 / 720;
-		int bottom = Screen.height * 116 / 1280;
-		int right = Screen.height * 164 / 1280;
+		int top = Screen.height * 116 / 1280;
+		int bottom = Screen.height * 164 / 1280;
 
-		webViewObject.SetMargins (left, bottom, left, right);
+		webViewObject.SetMargins (left, top, left, bottom);
 	}
 
 	// Update is called once per frame

@@ -90,7 +90,7 @@ public class Inning : MonoBehaviour {
 		}
     }
 	
-    private int selectedPlayerIDs = 0;
+    private int selectedPlayerIndex = 0;
     public float useStrategyBoard = 1.0f;
 
 	IEnumerator Initialize () {
@@ -384,7 +384,7 @@ public class Inning : MonoBehaviour {
 			
 			Transform memberConObj = GameObject.Find( "MaskPanel" ).transform;
 			// 0-based index into the order, used by StartGame on single-batter stages.
-			selectedPlayerIDs = selectedPlayerIndex;
+			this.selectedPlayerIndex = selectedPlayerIndex;
 			
 			Vector4 btnOnColor = new Vector4(1f, 1f, 1f, 1f);
 			Vector4 btnGrayColor = new Vector4(0.5f, 0.5f, 0.5f, 1f);
@@ -444,7 +444,7 @@ public class Inning : MonoBehaviour {
 		// Single-batter stages use the chosen slot in the visible order, and others take the first
 		// player_number slots.
 		if(stage.player_number == 1) {
-			int playerId = playerIds[selectedPlayerIDs];
+			int playerId = playerIds[selectedPlayerIndex];
 			teamMembers.Add(DataTableBase<TeamMemberManager, TeamMemberData>.Instance.Get(playerId));
 		} else {			
 			for(int i = 0; i < stage.player_number; i ++) {

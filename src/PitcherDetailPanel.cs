@@ -57,7 +57,7 @@ public class PitcherDetailPanel : PitcherView
         PowerRank.Initialize(npcPitcher.power);
         var courses = npcPitcher.GetCourses();
         // Maps BreakingBallPanel child names to entries of GetCourses().
-        var CoursesList = new Dictionary<string, int>
+        var courseValues = new Dictionary<string, int>
         {
             { "course_l", courses[2] },
             { "course_l_d", courses[4] },
@@ -65,15 +65,15 @@ public class PitcherDetailPanel : PitcherView
             { "course_r_d", courses[3] },
             { "course_r", courses[1] }
         };
-        foreach (string key in CoursesList.Keys)
+        foreach (string key in courseValues.Keys)
         {
-            RawImage[] courseLRawImage = gameObject.transform.Find("BreakingBallPanel/" + key).GetComponentsInChildren<RawImage>();
-            foreach (RawImage courseImage in courseLRawImage)
+            RawImage[] courseRawImages = gameObject.transform.Find("BreakingBallPanel/" + key).GetComponentsInChildren<RawImage>();
+            foreach (RawImage courseImage in courseRawImages)
             {
                 // Each child RawImage must be named with an integer, or int.Parse throws. Images
                 // numbered above the course value are hidden. For example, with a value of 3,
                 // image "4" is hidden and "1" to "3" stay visible.
-                if (int.Parse(courseImage.name) > CoursesList[key])
+                if (int.Parse(courseImage.name) > courseValues[key])
                 {
                     courseImage.enabled = false;
                 }

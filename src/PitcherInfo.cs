@@ -45,8 +45,8 @@ public class PitcherInfo : MonoBehaviour
         ballManager.pitchingGoalPos = new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(0.4f, 1.2f), -18.0f);
         // These arrays are indexed by the chosen pitch type, so each must be at least as long as
         // the selection weights.
-        int[] pases = npcPitcher.GetCourses();
-        int[] abilitys = npcPitcher.GetSpeeds();
+        int[] courses = npcPitcher.GetCourses();
+        int[] speeds = npcPitcher.GetSpeeds();
         string[] names = npcPitcher.GetNames();
         int[] multiSelect = npcPitcher.GetSelects();
 
@@ -104,13 +104,13 @@ public class PitcherInfo : MonoBehaviour
 
         uiManager.pitchingBallText.text = names[pitchingBallType];
         // The offset grows with the course value: -0.1 x 3 moves the aim 0.3 on x.
-        ballManager.pitchingTargetOriginalPos = ballManager.pitchingGoalPos+errVec*pases[pitchingBallType];
+        ballManager.pitchingTargetOriginalPos = ballManager.pitchingGoalPos+errVec*courses[pitchingBallType];
         ballManager.pitchingTargetPos = ballManager.pitchingTargetOriginalPos;
         // Drop types 3 and 4 put the drop target 2 units above the target.
         ballManager.dropPitchingTargetPos = ballManager.pitchingTargetPos+dropVec;
 
-        uiManager.pitchingBallText.text+="\n"+(npcPitcher.speed+abilitys[pitchingBallType])+"km/h";
+        uiManager.pitchingBallText.text+="\n"+(npcPitcher.speed+speeds[pitchingBallType])+"km/h";
         // Integer division: 142 km/h gives a speed of 28, and the remainder is dropped.
-        ballManager.pitchingBallSpeed = (npcPitcher.speed+abilitys[pitchingBallType]) / 5;
+        ballManager.pitchingBallSpeed = (npcPitcher.speed+speeds[pitchingBallType]) / 5;
     }
 }

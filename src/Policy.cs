@@ -20,12 +20,12 @@ public class Policy : MonoBehaviour
 
 		webViewObject.SetVisibility(true);
 
-		// For a height of 1280, h_center is 720, so left is 40, bottom 245 and right 240.
+		// For a height of 1280, h_center is 720, so left is 40, top 245 and bottom 240.
 		int h_center = Screen.height / 16 * 9; // この画面の中心が16:9でゲーム全体が16:9
 		int left = h_center * 40 / 720;
-		int bottom = Screen.height * 245 / 1280;
-		int right = Screen.height * 240 / 1280;
-		webViewObject.SetMargins (left, bottom, left, right);
+		int top = Screen.height * 245 / 1280;
+		int bottom = Screen.height * 240 / 1280;
+		webViewObject.SetMargins (left, top, left, bottom);
 	}
 
 	// Update is called once per frame

@@ -54,8 +54,8 @@ public class RankBattleStartButton : ButtonBase {
 		RankBattlePlayerData[] playerList = DataTableBase< RankBattlePlayerMaster, RankBattlePlayerData >.Instance.GetRankBattlePlayers( rankBattle.rank_battle_id );
 		foreach ( RankBattlePlayerData rankBattlePlayer in playerList ) {
 			bool check = false;
-			int[] playedMemberIds = rankBattlePlayer.GetPlayerIds();
-			foreach ( int playerId in playedMemberIds ) {
+			int[] playerIds = rankBattlePlayer.GetPlayerIds();
+			foreach ( int playerId in playerIds ) {
 				if ( DataTableBase< TeamMemberManager, TeamMemberData >.Instance.Exist( playerId ) ) {
 					check = true;
 				}

@@ -92,8 +92,8 @@ public class Scout : MonoBehaviour
         // 選手が存在しないとき
         if (playerList.Count == 0) {
             // ボーナス選手が登録されていなければ、リストアップの呼び出しへ
-            int playerId = getPlayerIds[getPlayerIds.Length - 1];
-            if (playerId != 0 && !TeamMemberManager.Instance.Exist(playerId)) {
+            int bonusPlayerId = getPlayerIds[getPlayerIds.Length - 1];
+            if (bonusPlayerId != 0 && !TeamMemberManager.Instance.Exist(bonusPlayerId)) {
                 yield return this.ScoutListup();
             } else {
                 OnExit();

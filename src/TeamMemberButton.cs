@@ -37,11 +37,11 @@ public class TeamMemberButton : MonoBehaviour
 
         RawImage lvImage = transform.Find("RawImage").GetComponent<RawImage>();
 
-        Text num = transform.Find("Panel/ParamText").GetComponent<Text>();
+        Text paramText = transform.Find("Panel/ParamText").GetComponent<Text>();
 		if (teamMember != null) {
-			num.text = "長打力" + teamMember.power.ToString() + "\n巧打力" + teamMember.technique.ToString() + "\n走力" + teamMember.run.ToString();
+			paramText.text = "長打力" + teamMember.power.ToString() + "\n巧打力" + teamMember.technique.ToString() + "\n走力" + teamMember.run.ToString();
 		} else {
-			num.text = "長打力" + player.power_init.ToString() + "\n巧打力" + player.technique_init.ToString() + "\n走力" + player.run_init.ToString();
+			paramText.text = "長打力" + player.power_init.ToString() + "\n巧打力" + player.technique_init.ToString() + "\n走力" + player.run_init.ToString();
 			lvImage.color = new Color (0.4f, 0.4f, 0.4f, 1f);
 		}
 	}
