@@ -28,12 +28,12 @@ public class BallManager : MonoBehaviour
 	public GameObject ball;
 	[SerializeField]
 		Vector3 pitchingStartPos = new Vector3(0, 1.7f, 0);
-	public Vector3 pitchingGoalPos = new Vector3(0, 0.5f, -18);
+	public Vector3 pitchingGoalPos = new Vector3(0, 0.5f, HOMEBASE_POSZ);
 	[SerializeField]
 		GameObject pitchingTargetPosObj;
 	[SerializeField]
 		GameObject strikeZoneObj;
-	Vector3 strikeZonePos = new Vector3(0, 0.8f, -18);
+	Vector3 strikeZonePos = new Vector3(0, 0.8f, HOMEBASE_POSZ);
 	public Vector3 pitchingTargetOriginalPos;
 	public Vector3 pitchingTargetPos;
 	public Vector3 dropPitchingTargetPos;
@@ -78,14 +78,14 @@ public class BallManager : MonoBehaviour
 
 		ball.transform.position = this.pitchingStartPos;
 		// Projects the 0.45 wide, 0.6 tall zone (x ±0.225, y 0.5 to 1.1) into a 720x1280 canvas.
-		strikeZoneObj.GetComponent<RectTransform>().sizeDelta = new Vector2(720 * (Camera.main.WorldToViewportPoint(new Vector3(0.225f, 0.8f, -18)).x - Camera.main.WorldToViewportPoint(new Vector3(-0.225f, 0.8f, -18)).x), 1280 * (Camera.main.WorldToViewportPoint(new Vector3(0, 1.1f, -18)).y - Camera.main.WorldToViewportPoint(new Vector3(0, 0.5f, -18)).y));
+		strikeZoneObj.GetComponent<RectTransform>().sizeDelta = new Vector2(720 * (Camera.main.WorldToViewportPoint(new Vector3(0.225f, 0.8f, HOMEBASE_POSZ)).x - Camera.main.WorldToViewportPoint(new Vector3(-0.225f, 0.8f, HOMEBASE_POSZ)).x), 1280 * (Camera.main.WorldToViewportPoint(new Vector3(0, 1.1f, HOMEBASE_POSZ)).y - Camera.main.WorldToViewportPoint(new Vector3(0, 0.5f, HOMEBASE_POSZ)).y));
 		this.PitchingStandBy();
 	}
 
 	void Update()
 	{
 		// Recomputed every frame because the camera can move.
-		strikeZoneObj.GetComponent<RectTransform>().sizeDelta = new Vector2(720 * (Camera.main.WorldToViewportPoint(new Vector3(0.225f, 0.8f, -18)).x - Camera.main.WorldToViewportPoint(new Vector3(-0.225f, 0.8f, -18)).x), 1280 * (Camera.main.WorldToViewportPoint(new Vector3(0, 1.1f, -18)).y - Camera.main.WorldToViewportPoint(new Vector3(0, 0.5f, -18)).y));
+		strikeZoneObj.GetComponent<RectTransform>().sizeDelta = new Vector2(720 * (Camera.main.WorldToViewportPoint(new Vector3(0.225f, 0.8f, HOMEBASE_POSZ)).x - Camera.main.WorldToViewportPoint(new Vector3(-0.225f, 0.8f, HOMEBASE_POSZ)).x), 1280 * (Camera.main.WorldToViewportPoint(new Vector3(0, 1.1f, HOMEBASE_POSZ)).y - Camera.main.WorldToViewportPoint(new Vector3(0, 0.5f, HOMEBASE_POSZ)).y));
 		if (this.isPitchingMove || this.cameraManager.isCameraMove) {
 			this.strikeZoneObj.GetComponent<Image>().enabled = false;
 		} else {

@@ -187,11 +187,11 @@ public class BatterInfo : MonoBehaviour
 		cond = batter.cond;
 		steal = 0;
 		memberSkills = MemberSkillManager.Instance.GetMemberSkills(batter.player_id);
-		// A switch hitter bats opposite the pitcher's arm: when dominant_arm is 0 the hitter takes
-		// side 1, otherwise side 0.
+		// A switch hitter bats opposite the pitcher's arm: against a RIGHT arm the hitter bats
+		// LEFT, otherwise RIGHT.
 		if (player.dominant_bat == PlayerData.Dominant.BOTH)
 		{
-			dominantBat = (PlayerData.Dominant)((pitcherInfo.player.dominant_arm == 0) ? 1 : 0);
+			dominantBat = (pitcherInfo.player.dominant_arm == PlayerData.Dominant.RIGHT) ? PlayerData.Dominant.LEFT : PlayerData.Dominant.RIGHT;
 		}
 		else
 		{

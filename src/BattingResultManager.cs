@@ -677,8 +677,7 @@ public class BattingResultManager : MonoBehaviour
 
 
     /// <summary>
-    /// Picks the ball type: 1 grounder, 2 fly, 3 liner, 4 long fly or home-run arc. The names
-    /// follow the labels used later in this file.
+    /// Picks the ball type: 1 grounder, 2 fly, 3 liner, 4 long fly or home-run arc.
     /// </summary>
     private void CalculateBattingBallType(Vector3 meetPos, Vector3 ballPos, int battingDirection, bool doubleLiner,bool doubleFly)
     {//打球速度を算出

@@ -20,9 +20,9 @@ public class BoardDetailPanel : MonoBehaviour {
 	/// <summary>
 	/// Item ids must match those used in Inning.OpenBoardDetailPanel.
 	/// </summary>
-	private int boardOne = 11;
-	private int boardTwo = 4;
-	private int boardThree = 12;
+	private int boardOne = (int)ItemData.ItemID.STRATEGY_BOARD_1_5;
+	private int boardTwo = (int)ItemData.ItemID.STRATEGY_BOARD_2;
+	private int boardThree = (int)ItemData.ItemID.STRATEGY_BOARD_3;
 
 	public void SetBoards() {
 		ItemData boardOneData = DataTableBase<ItemMaster, ItemData>.Instance.Get(boardOne);

@@ -91,7 +91,7 @@ public class BonusMissionDetailPanel : MonoBehaviour {
 		clearBonusPanel.transform.Find("TextDetail").GetComponent<Text>().text = string.Empty;
 		// The all-clear mark shows only when there are at least three missions and every one is
 		// cleared.
-		clearBonusPanel.transform.Find("Image").GetComponent<Image>().enabled = bonusMissionList.Length >= 3 && isComplete ? true : false;
+		clearBonusPanel.transform.Find("Image").GetComponent<Image>().enabled = bonusMissionList.Length >= maxBonusCount && isComplete ? true : false;
 	}
 
 	public void CloseButton() {

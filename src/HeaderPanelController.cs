@@ -33,10 +33,10 @@ public class HeaderPanelController : MonoBehaviour {
 
 		this.lifeText.text = stamina_curr + "/" + UserManager.UserStatus.stamina_max;
 		
-		this.staminaSlider.value = (float)stamina_curr;
+		this.staminaSlider.value = stamina_curr;
 		// The value is set before maxValue, so in the frame the maximum rises a value above the
 		// old maximum is clamped by the slider.
-		this.staminaSlider.maxValue = (float)UserManager.UserStatus.stamina_max;
+		this.staminaSlider.maxValue = UserManager.UserStatus.stamina_max;
 		
 		if ( stamina_curr >= UserManager.UserStatus.stamina_max ) {
 			this.timerText.text = "0:00";

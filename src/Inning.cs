@@ -314,7 +314,7 @@ public class Inning : MonoBehaviour {
 	}
 
 	public void MemberSwitch(int order){
-		GameObject PanelSwitcher = GameObject.Find("PanelSwitcher").gameObject;
+		GameObject PanelSwitcher = GameObject.Find("PanelSwitcher");
 		Image buttonDeck1 = PanelSwitcher.transform.FindChild("ButtonDeck1").GetComponent<Image>();
 		Image buttonDeck2 = PanelSwitcher.transform.FindChild("ButtonDeck2").GetComponent<Image>();
 
@@ -480,11 +480,11 @@ public class Inning : MonoBehaviour {
 
 	public void OpenBoardDetailPanel() {
 
-		// Item ids 11, 4 and 12 match the ids hard-coded in BoardDetailPanel. An item the user
+		// These item ids match the ones in BoardDetailPanel. An item the user
 		// does not hold counts as 0.
-		boardOn = DataTableBase<UserItemManager, UserItemData>.Instance.Get(11);
-		boardTw = DataTableBase<UserItemManager, UserItemData>.Instance.Get(4);
-		boardTh = DataTableBase<UserItemManager, UserItemData>.Instance.Get(12);
+		boardOn = DataTableBase<UserItemManager, UserItemData>.Instance.Get((int)ItemData.ItemID.STRATEGY_BOARD_1_5);
+		boardTw = DataTableBase<UserItemManager, UserItemData>.Instance.Get((int)ItemData.ItemID.STRATEGY_BOARD_2);
+		boardTh = DataTableBase<UserItemManager, UserItemData>.Instance.Get((int)ItemData.ItemID.STRATEGY_BOARD_3);
 		int boardOnAmount = boardOn != null ? boardOn.amount : 0;
 		int boardTwAmount = boardTw != null ? boardTw.amount : 0;
 		int boardThAmount = boardTh != null ? boardTh.amount : 0;

@@ -17,16 +17,14 @@ public class JsonMapper
 
     public static LitJson.JsonData ToObject(string json)
     {
-        var jo = LitJson.JsonMapper.ToObject(json);
-        return jo;
+        return LitJson.JsonMapper.ToObject(json);
     }
 
     public static T ToObject<T>(string json)
     {
         try
         {
-            var jo = LitJson.JsonMapper.ToObject<T>(json);
-            return jo;
+            return LitJson.JsonMapper.ToObject<T>(json);
         }
         catch (Exception)
         {

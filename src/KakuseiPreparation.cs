@@ -93,8 +93,8 @@ public class KakuseiPreparation : PlayerView
 
 		// ユーザーアイテム情報取得（教育後）
 		int have_amount = 0;
-		// Item 26 is the ticket count shown and compared with the promotion cost.
-		UserItemData userItem = UserItemManager.Instance.Get( 26 );
+		// The ticket count is shown and compared with the promotion cost.
+		UserItemData userItem = UserItemManager.Instance.Get( (int)ItemData.ItemID.MOUKODAMASHII );
 		if( userItem != null ){
 			have_amount = userItem.amount;
 		}

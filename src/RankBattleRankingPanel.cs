@@ -27,7 +27,7 @@ public class RankBattleRankingPanel : MonoBehaviour {
 		// Requires GameManager.Instance.rankBattle to be set.
 		param["rank_battle_id"] = GameManager.Instance.rankBattle.rank_battle_id;
 		// TOTAL sends "total"; any other type sends "best".
-		param["type"] = ( int )type == ( int )RankBattleRankingCol.Type.TOTAL ? "total" : "best";
+		param["type"] = type == RankBattleRankingCol.Type.TOTAL ? "total" : "best";
 		yield return WebAPI.Instance.RequestApi( "GetRankBattleRanking", param );
 		UserRankBattleRecordData[] rankings = WebAPI.Instance.GetObject<UserRankBattleRecordData[]>();
 

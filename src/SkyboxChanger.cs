@@ -19,10 +19,6 @@ public class SkyboxChanger : MonoBehaviour
 	public GameObject nightLightTexture;
 	[SerializeField]
 	private MeshChanger meshChanger;
-	static Dictionary<string, int> ex;
-
-	static Dictionary<string, int> ey;
-
 	void Start()
 	{
 		// The scene always starts with the inspector skybox and day lighting.

@@ -24,8 +24,8 @@ public class Tutorial : MonoBehaviour
 			SceneManager.LoadScene("Home");
 			return;
 		}
-		// Any stored state above 1001 restarts the tutorial from START.
-		if ((int) UserManager.UserStatus.tutorial_state > 1001)
+		// Any stored state above LAST restarts the tutorial from START.
+		if (UserManager.UserStatus.tutorial_state > UserStatusData.TutorialState.LAST)
 		{
 			UserManager.UserStatus.tutorial_state = UserStatusData.TutorialState.START;
 		}

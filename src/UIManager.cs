@@ -212,14 +212,14 @@ public class UIManager : MonoBehaviour
         // ファール
         switch (battingResult)
         {
-            case 1:
+            case (int)BattingResultManager.Status.FOUL:
                 battingResultText.text = "ファール";
                 SetHitAndLogoSE("bat_nibui", "foul");
                 resultLogo.GetComponent<Image>().sprite = foulSprite;
                 break;
 
-            case 2:
-                // Code 2 is shared by a plain out and a bunt; isBuntMeet picks the bunt branch and
+            case (int)BattingResultManager.Status.OUT:
+                // OUT is shared by a plain out and a bunt; isBuntMeet picks the bunt branch and
                 // isBuntSuccess picks its sprite.
                 if (battingResultManager.isBuntMeet)
                 {
@@ -244,24 +244,24 @@ public class UIManager : MonoBehaviour
                 }
                 break;
 
-            case 3:
+            case (int)BattingResultManager.Status.HIT:
                 battingResultText.text = "ヒット";
                 SetHitAndLogoSE("bat_nibui", "hit");
                 resultLogo.GetComponent<Image>().sprite = hitSprite;
                 break;
-            case 4:
+            case (int)BattingResultManager.Status.TWO_BASE_HIT:
                 battingResultText.text = "二塁打";
                 SetHitAndLogoSE("bat_kaion", "2base");
                 resultLogo.GetComponent<Image>().sprite = twobaseSprite;
                 break;
 
-            case 5:
+            case (int)BattingResultManager.Status.THREE_BASE_HIT:
                 battingResultText.text = "三塁打";
                 SetHitAndLogoSE("bat_kaion", "3base");
                 resultLogo.GetComponent<Image>().sprite = threebaseSprite;
                 break;
 
-            case 6:
+            case (int)BattingResultManager.Status.HOMERUN:
                 battingResultText.text = "ホームラン";
                 // The home run reuses the "3base" logo sound.
                 SetHitAndLogoSE("bat_kaion", "3base");
@@ -270,55 +270,55 @@ public class UIManager : MonoBehaviour
                 break;
 
                 // ストライク
-            case 7:
+            case (int)BattingResultManager.Status.STRIKE:
                 battingResultText.text = "ストライク";
                 SetHitAndLogoSE(string.Empty, "strike");
                 resultLogo.GetComponent<Image>().sprite = strikeSprite;
                 break;
 
                 // ボール
-            case 8:
+            case (int)BattingResultManager.Status.BALL:
                 battingResultText.text = "ボール";
                 SetHitAndLogoSE("bat_nibui", "ball");
                 resultLogo.GetComponent<Image>().sprite = ballSprite;
                 break;
 
                 // フォアボール
-            case 9:
+            case (int)BattingResultManager.Status.FOUR_BALLS:
                 battingResultText.text = "フォアボール";
                 SetHitAndLogoSE(string.Empty, "hit");
                 resultLogo.GetComponent<Image>().sprite = fourBallSprite;
                 break;
 
                 // 三振アウト
-            case 10:
+            case (int)BattingResultManager.Status.STRIKEOUT:
                 battingResultText.text = "三振アウト";
                 SetHitAndLogoSE(string.Empty, "out");
                 resultLogo.GetComponent<Image>().sprite = strikeOutSprite;
                 break;
 
                 // 犠牲フライ
-            case 11:
+            case (int)BattingResultManager.Status.SPACRIFICE_FLY:
                 battingResultText.text = "犠牲フライ";
                 SetHitAndLogoSE("bat_nibui", "out");
                 resultLogo.GetComponent<Image>().sprite = flySprite;
                 break;
 
                 // ダブルプレー
-            case 12:
+            case (int)BattingResultManager.Status.DOUBLE_PLAY:
                 battingResultText.text = "ダブルプレイ";
                 SetHitAndLogoSE("bat_nibui", "out");
                 resultLogo.GetComponent<Image>().sprite = doublePlaySprite;
                 break;
 
                 // 内野安打
-            case 13:
+            case (int)BattingResultManager.Status.INFIELD_HIT:
                 battingResultText.text = "内野安打";
                 SetHitAndLogoSE("bat_nibui", "hit");
                 resultLogo.GetComponent<Image>().sprite = infieldHitSprite;
                 break;
 
-            case 14:
+            case (int)BattingResultManager.Status.DOUBLE_PLAY_COLLAPSE:
                 battingResultText.text = "ゲッツー崩れ";
                 SetHitAndLogoSE("bat_nibui", "hit");
                 resultLogo.GetComponent<Image>().sprite = doublePlayBreakSprite;
@@ -528,8 +528,8 @@ public class UIManager : MonoBehaviour
 
         logoDispFlg = true;
 
-        // Code 6 (home run) uses its own animation trigger; every other code uses "PopUp".
-        if (battingResultLogo == 6)
+        // A home run uses its own animation trigger; every other result uses "PopUp".
+        if (battingResultLogo == (int)BattingResultManager.Status.HOMERUN)
         {
             resultLogo.GetComponent<Animator>().SetTrigger("HomeRun");
         }
