@@ -209,7 +209,7 @@ public class BatterInfo : MonoBehaviour
 			leftBatterBat.transform.localScale = new Vector3(1f, 0.8f, 1f);
 			batterAnim.runtimeAnimatorController = leftBatterAnimatorController;
 			// Left and right boxes mirror each other on x and face opposite directions.
-			base.transform.position = new Vector3(0.75f, 0f, -18f);
+			base.transform.position = new Vector3(0.75f, 0f, BallManager.HOMEBASE_POSZ);
 			base.transform.eulerAngles = new Vector3(0f, 270f, 0f);
 		}
 		else
@@ -218,7 +218,7 @@ public class BatterInfo : MonoBehaviour
 			leftBatterBat.SetActive(false);
 			rightBatterBat.transform.localScale = new Vector3(1f, 0.8f, 1f);
 			batterAnim.runtimeAnimatorController = rightBatterAnimatorController;
-			base.transform.position = new Vector3(-0.75f, 0f, -18f);
+			base.transform.position = new Vector3(-0.75f, 0f, BallManager.HOMEBASE_POSZ);
 			base.transform.eulerAngles = new Vector3(0f, 90f, 0f);
 		}
 	}

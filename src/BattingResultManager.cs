@@ -1059,7 +1059,7 @@ public class BattingResultManager : MonoBehaviour
         flyingDistanceResultText.text = "" + (int)flyingDistance;//とりあえず
 
         //結果に応じて角度と高さを変更
-        ballManager.battingGoalPos = new Vector3(Mathf.Cos(battingAngle * Mathf.Deg2Rad), 0, Mathf.Sin(battingAngle * Mathf.Deg2Rad)) * flyingDistance + new Vector3(0, 0, -18);
+        ballManager.battingGoalPos = new Vector3(Mathf.Cos(battingAngle * Mathf.Deg2Rad), 0, Mathf.Sin(battingAngle * Mathf.Deg2Rad)) * flyingDistance + new Vector3(0, 0, BallManager.HOMEBASE_POSZ);
         // Arc height is this ratio times the straight distance from ball to landing point.
         float battingHeightParameterRatio = 1.0f;//速度決めるときと高さを決めるときの速度の比率をとる用
 

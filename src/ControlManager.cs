@@ -9,8 +9,8 @@ using UnityEngine;
 /// </summary>
 public class ControlManager : MonoBehaviour
 {
-    [SerializeField] private Vector3 buntStartPos = new Vector3(0.0f, 0.8f, -18.0f);
-    [SerializeField] private Vector3 buntGoalPos = new Vector3(0.0f, 0.8f, -18.0f);
+    [SerializeField] private Vector3 buntStartPos = new Vector3(0.0f, 0.8f, BallManager.HOMEBASE_POSZ);
+    [SerializeField] private Vector3 buntGoalPos = new Vector3(0.0f, 0.8f, BallManager.HOMEBASE_POSZ);
     [SerializeField] private BallManager ballManager = default;
     [SerializeField] private BattingResultManager battingResultManager = default;
     [SerializeField] private BatterInfo batterInfo = default;
@@ -119,13 +119,13 @@ public class ControlManager : MonoBehaviour
                     buntSwipeStartPos = Input.mousePosition;
                     // The depth is chosen so ScreenToWorldPoint lands on the plane at z = -18, the
                     // plane where the ball is met.
-                    buntSwipeStartPos.z = -18.0f - Camera.main.transform.position.z;
+                    buntSwipeStartPos.z = BallManager.HOMEBASE_POSZ - Camera.main.transform.position.z;
                     buntSwipeStartPos = Camera.main.ScreenToWorldPoint(buntSwipeStartPos);
                 }
                 else if (Input.GetMouseButton(0))
                 {
                     buntSwipeGoalPos = Input.mousePosition;
-                    buntSwipeGoalPos.z = -18.0f - Camera.main.transform.position.z;
+                    buntSwipeGoalPos.z = BallManager.HOMEBASE_POSZ - Camera.main.transform.position.z;
                     buntSwipeGoalPos = Camera.main.ScreenToWorldPoint(buntSwipeGoalPos);
 
                     // The goal moves by the drag offset in world units, for example a start of (0,
@@ -145,7 +145,7 @@ public class ControlManager : MonoBehaviour
                     // reaches z = -18; if the button is not held then, no bunt is judged.
                     if (!isBuntDone)
                     {
-                        if (ballManager.ball.transform.position.z <= -18.0f)
+                        if (ballManager.ball.transform.position.z <= BallManager.HOMEBASE_POSZ)
                         {
                             battingResultManager.CalculateMeetLevel(buntGoalPos, ballManager.ball.transform.position);
                             isBuntDone = true;
@@ -173,7 +173,7 @@ public class ControlManager : MonoBehaviour
                     isBattingDone = true;
                     ballManager.batter.GetComponent<Animator>().SetTrigger("batSwing");
                     clickPos = Input.mousePosition;
-                    clickPos.z = -18.0f - Camera.main.transform.position.z;
+                    clickPos.z = BallManager.HOMEBASE_POSZ - Camera.main.transform.position.z;
                     meetPos = Camera.main.ScreenToWorldPoint(clickPos);
                     battingResultManager.CalculateMeetLevel(meetPos, ballManager.ball.transform.position);
                 }
@@ -185,7 +185,7 @@ public class ControlManager : MonoBehaviour
         uiManager.buntObj.GetComponent<RectTransform>().localScale = new Vector3(scaleX, 1, 1);
         // Viewport 0..1 is mapped onto a 720x1280 canvas centred at the origin: x 0.5 gives 0, y
         // 0.75 gives 320.
-        uiManager.buntObj.GetComponent<RectTransform>().anchoredPosition = new Vector3(720.0f * Camera.main.WorldToViewportPoint(new Vector3(0f, 0.8f, -18)).x - 360.0f, 1280.0f * Camera.main.WorldToViewportPoint(buntGoalPos).y - 640.0f, 0);
+        uiManager.buntObj.GetComponent<RectTransform>().anchoredPosition = new Vector3(720.0f * Camera.main.WorldToViewportPoint(new Vector3(0f, 0.8f, BallManager.HOMEBASE_POSZ)).x - 360.0f, 1280.0f * Camera.main.WorldToViewportPoint(buntGoalPos).y - 640.0f, 0);
         uiManager.buntDirectionObj.GetComponent<RectTransform>().anchoredPosition = new Vector3(720.0f * Camera.main.WorldToViewportPoint(buntGoalPos).x - 360.0f, uiManager.buntObj.GetComponent<RectTransform>().anchoredPosition.y + 30.0f, 0);
         // The arrow tilts 45 degrees for every 122 canvas units between it and the marker, and
         // turns the other way for the opposite side.
@@ -196,8 +196,8 @@ public class ControlManager : MonoBehaviour
     /// </summary>
     public void BuntReset()
     {
-        buntStartPos = new Vector3(0.0f, 0.8f, -18.0f);
-        buntGoalPos = new Vector3(0.0f, 0.8f, -18.0f);
+        buntStartPos = new Vector3(0.0f, 0.8f, BallManager.HOMEBASE_POSZ);
+        buntGoalPos = new Vector3(0.0f, 0.8f, BallManager.HOMEBASE_POSZ);
     }
 
     public void BuntObjOFF()

@@ -42,7 +42,7 @@ public class PitcherInfo : MonoBehaviour
     {
         // The aim point is drawn from the same box the bunt aim is clamped to, on the plane z =
         // -18.
-        ballManager.pitchingGoalPos = new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(0.4f, 1.2f), -18.0f);
+        ballManager.pitchingGoalPos = new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(0.4f, 1.2f), BallManager.HOMEBASE_POSZ);
         // These arrays are indexed by the chosen pitch type, so each must be at least as long as
         // the selection weights.
         int[] courses = npcPitcher.GetCourses();
